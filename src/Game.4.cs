@@ -1,0 +1,579 @@
+using System;
+using Boo.Lang.Runtime;
+
+public partial class Game : UnityEngine.MonoBehaviour
+{
+	public virtual string PlanetToString(Planet Plan)
+	{
+		var text = Plan.Seed.ToString();
+		text = RuntimeServices.op_Addition(text, ",,");
+		int num = 0;
+		while (num < Plan.Colors.Length)
+		{
+			if (num != 0)
+			{
+				text = RuntimeServices.op_Addition(text, ",");
+			}
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.Colors[num].r.ToString("F1"), "x"), Plan.Colors[num].g.ToString("F1")), "x"), Plan.Colors[num].b.ToString("F1")));
+			num++;
+		}
+		text = RuntimeServices.op_Addition(text, ",,");
+		if (Plan.PlanetType == 0)
+		{
+			text = RuntimeServices.op_Addition(text, "0");
+		}
+		else
+		{
+			text = RuntimeServices.op_Addition(text, "1");
+		}
+		text = RuntimeServices.op_Addition(text, ",,");
+		if (!Plan.Oceans)
+		{
+			text = RuntimeServices.op_Addition(text, "0");
+		}
+		else
+		{
+			text = RuntimeServices.op_Addition(text, "1");
+		}
+		text = RuntimeServices.op_Addition(text, ",,");
+		if (!Plan.Clouds)
+		{
+			text = RuntimeServices.op_Addition(text, "0");
+		}
+		else
+		{
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(ChoosePlanetPlanet.CloudDensity.ToString(), ","), ChoosePlanetPlanet.CloudTransparency.ToString()));
+		}
+		text = RuntimeServices.op_Addition(text, ",,");
+		if (!Plan.City)
+		{
+			text = RuntimeServices.op_Addition(text, "0");
+		}
+		else
+		{
+			text = RuntimeServices.op_Addition(text, Plan.CityDensity.ToString("F2"));
+		}
+		return text;
+	}
+
+	public virtual UnityEngine.Quaternion LookString(string lookStr)
+	{
+		UnityEngine.Quaternion result;
+		if (lookStr.Length < 4)
+		{
+			result = UnityEngine.Quaternion.identity;
+		}
+		else
+		{
+			string[] array = lookStr.Split(",".ToCharArray());
+			if (array.Length >= 4)
+			{
+				float x = float.Parse(array[0]);
+				float y = float.Parse(array[1]);
+				float z = float.Parse(array[2]);
+				float w = float.Parse(array[3]);
+				result = new UnityEngine.Quaternion(x, y, z, w);
+			}
+			else
+			{
+				result = default(UnityEngine.Quaternion);
+			}
+		}
+		return result;
+	}
+
+	public virtual void SendPrebuilt(int chatNum)
+	{
+		SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("3:", Menus.MyKey), ":"), chatNum), true);
+	}
+
+	public virtual void SendCustom(string customMsg)
+	{
+		SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("4:", Menus.MyKey), ":"), customMsg), true);
+	}
+
+	public virtual System.Collections.IEnumerator SendLookInfo()
+	{
+		var FirstFrame = true;
+		while (true)
+		{
+			UnityEngine.Quaternion MyLookDirection = default(UnityEngine.Quaternion);
+			UnityEngine.Quaternion PrevRot = transform.rotation;
+			transform.rotation = UnityEngine.Quaternion.identity;
+			transform.Rotate(new UnityEngine.Vector3(0, ((Gyro)GetComponent(typeof(Gyro))).DefaultYRotation, 0), UnityEngine.Space.World);
+			UnityEngine.Quaternion NewBase = transform.rotation;
+			transform.rotation = PrevRot;
+			MyLookDirection = UnityEngine.Quaternion.Inverse(NewBase) * transform.rotation;
+			MyLookDirection = UnityEngine.Quaternion.Inverse(NewBase) * UnityEngine.Quaternion.RotateTowards(NewBase, transform.rotation, 70);
+			if (UnityEngine.Quaternion.Angle(LastLook, MyLookDirection) > 5 || FirstFrame)
+			{
+				LastLook = MyLookDirection;
+				string lookDir = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(MyLookDirection.x.ToString(), ","), MyLookDirection.y.ToString()), ","), MyLookDirection.z.ToString()), ","), MyLookDirection.w.ToString());
+				SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("5:", Menus.MyKey), ":"), Menus.NEscapeURL(Menus.PlayerName)), ":"), lookDir), false);
+				if (allFake)
+				{
+					SpaceGameCenter(
+						RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("5:", "aaa"), ":"), Menus.NEscapeURL(Menus.PlayerName)), ":"), lookDir));
+					SpaceGameCenter(
+						RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("5:", "bbb"), ":"), Menus.NEscapeURL(Menus.PlayerName)), ":"), lookDir));
+				}
+				FirstFrame = false;
+			}
+			yield return new UnityEngine.WaitForSeconds(0.2f);
+		}
+	}
+
+	public virtual void MultiplayerPlayerDisconnected(string GCID)
+	{
+		for (int i = 0; i < Menus.OnlinePlayers.Count; i++)
+		{
+			if (Menus.OnlinePlayers[i].GCID == GCID && SpaceMonkeys[i].Model)
+			{
+				SpaceMonkeys[i].Model.SetActive(false);
+				MonkeyShadows[i].SetActive(false);
+				if (Settings.Language == "English")
+				{
+					AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[i].ChatColor), ">"), Menus.OnlinePlayers[i].Name), "</color> disconnected"));
+				}
+				else
+				{
+					AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[i].ChatColor), ">"), Menus.OnlinePlayers[i].Name), ":</color> "), Loc.L("OpponentDisconnected")));
+				}
+			}
+		}
+	}
+
+	public virtual void SendSMessage(string msgStr, bool reliable)
+	{
+		Menus.GameCenterSend("Camera", "SpaceGameCenter", msgStr, reliable);
+	}
+
+	public virtual void SpaceGameCenter(string msg)
+	{
+		if (msg == null || msg.Length < 1)
+		{
+			return;
+		}
+		string[] array = msg.Split(":".ToCharArray());
+		int num;
+		if (!int.TryParse(array[0], out num))
+		{
+			return;
+		}
+		if (num == 2)
+		{
+			countdownTime = 0;
+		}
+		else if ((num == 3 || num == 4) && array.Length >= 3)
+		{
+			var text = array[2];
+			int senderIndex = Menus.OnlineKeyToIndex(array[1]);
+			if (senderIndex < 0 || senderIndex >= Menus.OnlinePlayers.Count || senderIndex >= SpaceMonkeys.Length)
+			{
+				return;
+			}
+			if (num == 3)
+			{
+				int num2;
+				if (!int.TryParse(text, out num2))
+				{
+					return;
+				}
+				if (num2 >= 0 && num2 < ChatButtons.Length)
+				{
+					UnityEngine.UI.Text text2 = (UnityEngine.UI.Text)((UnityEngine.Component)ChatButtons[num2].gameObject.transform.Find("Label")).GetComponent(typeof(UnityEngine.UI.Text));
+					text = text2.text;
+				}
+				else
+				{
+					return;
+				}
+				AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[Menus.OnlineKeyToIndex(array[1])].ChatColor), ">"), Menus.OnlinePlayers[Menus.OnlineKeyToIndex(array[1])].Name), ":</color> "), text.ToUpper()));
+			}
+			else
+			{
+				AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[Menus.OnlineKeyToIndex(array[1])].ChatColor), ">"), Menus.OnlinePlayers[Menus.OnlineKeyToIndex(array[1])].Name), ":</color> "), Menus.Profanity(Menus.NUnEscapeURL(text))));
+			}
+		}
+		else if (num == 5 && array.Length >= 4)
+		{
+			var text3 = array[1];
+			var text4 = array[3];
+			int num3 = 0;
+			while (num3 < Menus.OnlinePlayers.Count)
+			{
+				if (Menus.OnlinePlayers[num3].Key == text3)
+				{
+					SpaceMonkeys[num3].LookDirection = LookString(text4);
+					break;
+				}
+				num3++;
+			}
+		}
+		else if (num == 6 && array.Length >= 3)
+		{
+			var text5 = array[1];
+			float num4;
+			if (!float.TryParse(array[2], out num4))
+			{
+				return;
+			}
+			var num5 = 0;
+			for (int i = 0; i < Menus.OnlinePlayers.Count; i++)
+			{
+				if (Menus.OnlinePlayers[i].Key == text5)
+				{
+					num5 = i;
+					break;
+				}
+			}
+			if (traveling)
+			{
+				firstPushTime = (int)num4;
+				StartCoroutine(Destruct(num5));
+			}
+		}
+		else if (num == 7 && array.Length >= 3)
+		{
+			var text6 = array[1];
+			bool flag;
+			if (!bool.TryParse(array[2], out flag))
+			{
+				return;
+			}
+			int num7 = 0;
+			while (num7 < Menus.OnlinePlayers.Count)
+			{
+				if (Menus.OnlinePlayers[num7].Key == text6)
+				{
+					SpaceMonkeys[num7].WeaponDrawn = flag;
+					break;
+				}
+				num7++;
+			}
+		}
+		else if (num == 8 && array.Length >= 4)
+		{
+			var text7 = array[1];
+			var text8 = array[2];
+			var text9 = System.Text.RegularExpressions.Regex.Split(array[3], ",");
+			float hitX;
+			float hitY;
+			float hitZ;
+			if (text9.Length < 3 || !float.TryParse(text9[0], out hitX) || !float.TryParse(text9[1], out hitY) || !float.TryParse(text9[2], out hitZ))
+			{
+				return;
+			}
+			var num8 = 0;
+			var num9 = -1;
+			for (int i = 0; i < Menus.OnlinePlayers.Count; i++)
+			{
+				if (Menus.OnlinePlayers[i].Key == text7)
+				{
+					num8 = i;
+				}
+				else if (Menus.OnlinePlayers[i].Key == text8)
+				{
+					num9 = i;
+				}
+			}
+			StartCoroutine(ShootGunOpponent(num8, num9, new UnityEngine.Vector3(hitX, hitY, hitZ)));
+		}
+	}
+
+	public virtual System.Collections.IEnumerator ShootGunOpponent(int ShooterIndex, int ShooteeIndex, UnityEngine.Vector3 HitPoint)
+	{
+		if (!SpaceMonkeys[ShooterIndex].GunParticle)
+		{
+			yield break;
+		}
+		SpaceMonkeys[ShooterIndex].GunParticle.Stop();
+		SpaceMonkeys[ShooterIndex].GunParticle.Clear();
+		SpaceMonkeys[ShooterIndex].GunParticle.Play();
+		Gun.ExecuteSpark(HitPoint, UnityEngine.Vector3.zero);
+		if (!Menus.MuteSounds)
+		{
+			UnityEngine.AudioSource.PlayClipAtPoint(Gun.Weapons[int.Parse((string)RuntimeServices.Coerce(Menus.OnlinePlayers[ShooterIndex].Prefix[1], typeof(string)))-1].Fire, UnityEngine.Vector3.Lerp(SpaceMonkeys[ShooterIndex].Model.transform.position, transform.position, 0.5f), 1.0f);
+		}
+		if (ShooteeIndex != -1)
+		{
+			int TheShooterArrayIndex = 0;
+			for (int i = 0; i < Menus.OnlinePlayers.Count; i++)
+			{
+				if (i == ShooterIndex)
+				{
+					TheShooterArrayIndex = i;
+				}
+			}
+			for (int j = 0; j < Menus.OnlinePlayers.Count; j++)
+			{
+				if (j == ShooteeIndex)
+				{
+					StartCoroutine_Auto(StunPlayer(j, TheShooterArrayIndex));
+				}
+			}
+		}
+		((UnityEngine.Component)SpaceMonkeys[ShooterIndex].GunFlare).gameObject.SetActive(true);
+		var t = 0.0f;
+		while (t < 1.0f)
+		{
+			SpaceMonkeys[ShooterIndex].GunFlare.brightness = UnityEngine.Mathf.Lerp(1f, 0f, t);
+			yield return null;
+			t += UnityEngine.Time.deltaTime * 3;
+		}
+		((UnityEngine.Component)SpaceMonkeys[ShooterIndex].GunFlare).gameObject.SetActive(false);
+	}
+
+	public virtual int Lives()
+	{
+		return Saver.GetInt("Lives");
+	}
+
+	public virtual bool AddLives(int amt)
+	{
+		var num = Saver.GetInt("Lives");
+		bool result;
+		if (amt < 0 && amt * -1 > num)
+		{
+			result = false;
+		}
+		else
+		{
+			num += amt;
+			Saver.Set("Lives", num);
+			Saver.Save();
+			result = false;
+		}
+		return result;
+	}
+
+	public virtual int Currency()
+	{
+		return Saver.GetInt("Currency");
+	}
+
+	public virtual void AddCurrency(int Amount)
+	{
+		int val = (int)UnityEngine.Mathf.Clamp(Saver.GetInt("Currency") + Amount, 0, float.PositiveInfinity);
+		Saver.SetInt("Currency", val);
+		ScoreDiamonds.text = val.ToString();
+		StoreDiamondsCounter.text = ScoreDiamonds.text;
+		Saver.Save();
+	}
+
+	public virtual void AddXP(int Change)
+	{
+		Menu.AddExperience(Change);
+		ScoreRankValue.text = Menu.Level().ToString();
+		ScoreBadge.sprite = GetRankBadge(Menu.Level());
+		var num = Menu.Progress();
+		UnityEngine.Vector3 localScale = ScoreRankFill.localScale;
+		localScale.x = num;
+		ScoreRankFill.localScale = localScale;
+	}
+
+	public virtual string GetRankName(int Level)
+	{
+		return RankNames[UnityEngine.Mathf.Clamp(Level, 0, RankNames.Length - 1)].ToUpper();
+	}
+
+	public virtual UnityEngine.Sprite GetRankBadge(int Level)
+	{
+		return RankBadges[UnityEngine.Mathf.Clamp(Level, 0, RankBadges.Length - 1)];
+	}
+
+	public virtual System.Collections.IEnumerator GunsFiredRayHit(UnityEngine.RaycastHit BulletHit)
+	{
+		string PointToString = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(BulletHit.point.x.ToString("F2"), ","), BulletHit.point.y.ToString("F2")), ","), BulletHit.point.z.ToString("F2"));
+		if (BulletHit.collider != null)
+		{
+			if (BulletHit.collider.gameObject.layer == 20)
+			{
+				StartCoroutine_Auto(StunPlayer(0, Menus.YourIndex));
+				SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("8:", Menus.MyKey), ":"), Menus.OnlinePlayers[0].Key), ":"), PointToString), true);
+			}
+			else if (BulletHit.collider.gameObject.layer == 21)
+			{
+				StartCoroutine_Auto(StunPlayer(1, Menus.YourIndex));
+				SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("8:", Menus.MyKey), ":"), Menus.OnlinePlayers[1].Key), ":"), PointToString), true);
+			}
+			else if (BulletHit.collider.gameObject.layer == 22)
+			{
+				StartCoroutine_Auto(StunPlayer(2, Menus.YourIndex));
+				SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("8:", Menus.MyKey), ":"), Menus.OnlinePlayers[2].Key), ":"), PointToString), true);
+			}
+			else
+			{
+				SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("8:", Menus.MyKey), ":"), string.Empty), ":"), PointToString), true);
+			}
+		}
+		else
+		{
+			SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("8:", Menus.MyKey), ":"), string.Empty), ":"), PointToString), true);
+		}
+		var RLTime = GunReloadTime(Saver.GetInt("CurrentGun"));
+		var t = 0.0f;
+		while (t < RLTime)
+		{
+			InGameReloadingText.text = UnityEngine.Mathf.Ceil(RLTime - t).ToString();
+			InGameReloadingWheel.fillAmount = UnityEngine.Mathf.Lerp(0f, 1f, t / RLTime);
+			yield return null;
+			t += UnityEngine.Time.deltaTime;
+		}
+		InGameReloadingWheel.fillAmount = 1;
+		if (traveling)
+		{
+			StartCoroutine_Auto(((Guns)GetComponent(typeof(Guns))).Reload());
+		}
+	}
+
+	public virtual int GunStunTime(int GunIndex)
+	{
+		return (int)UnityEngine.Mathf.Round(Menus.Tune("TuneGunStunBase") + GunStats0[GunIndex] * Menus.Tune("TuneGunStunScalar"));
+	}
+
+	public virtual int GunReloadTime(int GunIndex)
+	{
+		return (int)UnityEngine.Mathf.Round(Menus.Tune("TuneGunCooldownBase") + (1 - GunStats1[GunIndex]) * Menus.Tune("TuneGunCooldownScalar"));
+	}
+
+	public virtual float GetCharacterStats(int CharacterIndex, bool HasProPack)
+	{
+		float result;
+		if (CharacterIndex == 0 && HasProPack)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = CharacterStats[CharacterIndex];
+		}
+		return result;
+	}
+
+	public virtual float CharacterRecoveryFactor(int CharacterIndex, bool HasProPack)
+	{
+		return UnityEngine.Mathf.Lerp(1f, Menus.Tune("TuneRecoveryMax"), GetCharacterStats(CharacterIndex, HasProPack));
+	}
+
+	public virtual System.Collections.IEnumerator StunPlayer(int ShooteeIndex, int ShooterIndex)
+	{
+		UnityEngine.GameObject NewHolder = null;
+		SpaceMonkeys[ShooteeIndex].Stunned = true;
+		var StunTime = this.GunStunTime(int.Parse((string)RuntimeServices.Coerce(Menus.OnlinePlayers[ShooterIndex].Prefix[1], typeof(string)))) * this.CharacterRecoveryFactor(int.Parse((string)RuntimeServices.Coerce(Menus.OnlinePlayers[ShooteeIndex].Prefix[1], typeof(string))), SpaceMonkeys[ShooteeIndex].HasProPack);
+		if (ShooterIndex == Menus.YourIndex)
+		{
+			Menus.Score("tases");
+			if (TasedPlayer == -1)
+			{
+				TasedPlayer = ShooteeIndex;
+			}
+			else if (TasedPlayer != ShooteeIndex)
+			{
+				Menu.Achievement("taseAll", 100);
+			}
+		}
+		if (ShooteeIndex == Menus.YourIndex)
+		{
+			Menus.Score("tased");
+			((UnityEngine.Component)InGameStun).gameObject.SetActive(true);
+			if(Guns.UseVibration)
+			{
+				UnityEngine.Handheld.Vibrate();
+			}
+			Menus.PlaySound(TasedSource);
+		}
+		else
+		{
+			AssignBadge(SpaceMonkeys[ShooteeIndex].Model, ShooteeIndex, true);
+			if (!Menus.MuteSounds)
+			{
+				NewHolder = UnityEngine.Object.Instantiate(OppStunHolder);
+				NewHolder.transform.position =
+					UnityEngine.Vector3.Lerp(SpaceMonkeys[ShooteeIndex].Model.transform.position, transform.position, 0.5f);
+				NewHolder.SetActive (true);
+			}
+		}
+		string ShooteeName = null;
+		if (ShooteeIndex == Menus.YourIndex && Settings.Language == "English")
+		{
+			ShooteeName = "you";
+		}
+		else
+		{
+			ShooteeName = Menus.OnlinePlayers[ShooteeIndex].Name;
+		}
+		string ShooterName = null;
+		if (ShooterIndex == Menus.YourIndex && Settings.Language == "English")
+		{
+			ShooterName = "You";
+		}
+		else
+		{
+			ShooterName = Menus.OnlinePlayers[ShooterIndex].Name;
+		}
+		if (Settings.Language == "English")
+		{
+			AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[ShooterIndex].ChatColor), ">"), ShooterName), "</color> stunned "), "<color=#"), SpaceMonkeys[ShooteeIndex].ChatColor), ">"), ShooteeName), "</color>"));
+		}
+		else
+		{
+			AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[ShooterIndex].ChatColor), ">"), ShooterName), "</color> -> "), "<color=#"), SpaceMonkeys[ShooteeIndex].ChatColor), ">"), ShooteeName), "</color>"));
+		}
+		++SpaceMonkeys[ShooteeIndex].StunCounter;
+		var Counter = 0.0f;
+		var i = 0.0f;
+		while (i < StunTime)
+		{
+			if (ShooteeIndex == Menus.YourIndex)
+			{
+				InGameStunText.text = UnityEngine.Mathf.Ceil(StunTime - i).ToString();
+				InGameStunWheel.fillAmount = UnityEngine.Mathf.Lerp(0f, 1f, i / StunTime);
+			}
+			Counter += UnityEngine.Time.deltaTime;
+			if (!Menus.GameEnded)
+			{
+				if (ShooteeIndex == Menus.YourIndex)
+				{
+					var num = UnityEngine.Mathf.Lerp(0f, 0.3f, UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(Counter * 10)));
+					UnityEngine.Color color = ((UnityEngine.UI.Graphic)InGameStun).color;
+					color.a = num;
+					((UnityEngine.UI.Graphic)InGameStun).color = color;
+				}
+				else
+				{
+					MonkeyLights[ShooteeIndex].color = UnityEngine.Color.Lerp(MonkeyLightsDefaultColor, new UnityEngine.Color(0f, 0.7f, 1f), UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(Counter * 10)));
+				}
+			}
+			yield return null;
+			i += UnityEngine.Time.deltaTime;
+		}
+		if (!Menus.GameEnded)
+		{
+			MonkeyLights[ShooteeIndex].color = MonkeyLightsDefaultColor;
+		}
+		InGameStunWheel.fillAmount = 1;
+		SpaceMonkeys[ShooteeIndex].Stunned = false;
+		if (ShooteeIndex == Menus.YourIndex)
+		{
+			TasedSource.Stop();
+			((UnityEngine.Component)InGameStun).gameObject.SetActive(false);
+		}
+		else if (!IsGameOver)
+		{
+			AssignBadge(SpaceMonkeys[ShooteeIndex].Model, ShooteeIndex, false);
+		}
+		if (NewHolder)
+		{
+			UnityEngine.Object.Destroy(NewHolder);
+		}
+	}
+
+	public virtual void RatePopup(bool Choice)
+	{
+		if (Choice)
+		{
+			Menu.Rate();
+		}
+	}
+}
