@@ -848,7 +848,7 @@ public partial class Game : MonoBehaviour
 
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
 		{
-			return new cq(self);
+			return new CrewTopsScrollEnumerator(self);
 		}
 	}
 }

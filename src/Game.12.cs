@@ -803,14 +803,4 @@ public partial class Game : MonoBehaviour
             }
         }
     }
-
-    [Serializable()]
-    internal sealed partial class dj : Boo.Lang.GenericGenerator<UnityEngine.WWW>
-    {
-        internal Game game;
-
-        public dj(Game self_) => game = self_;
-
-        public override IEnumerator<UnityEngine.WWW> GetEnumerator() => new dk(game);
-    }
 }

@@ -156,6 +156,7 @@ public partial class Game : MonoBehaviour
 						{
 							bool firstOne = true;
 							string[] array = TheArr;
+							TheString = string.Empty;
 							int num2 = 0;
 							while ( num2 < array.Length )
 							{
@@ -204,15 +205,14 @@ public partial class Game : MonoBehaviour
 					Menus.SetPlayerName( Saver.Get( "YourPlanetName" ) );
 					yield break;
 				}
-				// The name is stored together with the DeviceID before the server request, so if
-				// the server allows it, SetPlayerName receives this combined "name,DeviceID"
-				// value.
+				// The name is stored together with the DeviceID before the server request. The server
+				// is asked about the name itself, and an allowed name becomes the player name.
 				Saver.Set( "GameCenterName", TheString + "," + Settings.DeviceID );
-				TextAsset Response = Download.Text( "http://evbebex.example/System/" + App.SystemName + "/NameCheck.php?Mode=AllowName&DeviceID=" + Settings.DeviceID, null, null );
+				TextAsset Response = Download.Text( "http://evbebex.example/System/" + App.SystemName + "/NameCheck.php?Mode=AllowName&DeviceID=" + Settings.DeviceID + "&Name=" + Menus.NEscapeURL( TheString ), null, null );
 				if ( Response.text.Contains( "Allow_Name" ) )
 				{
 					Menu.NeedGCWindow--;
-					Menus.SetPlayerName( Saver.Get( "GameCenterName" ) );
+					Menus.SetPlayerName( TheString );
 				}
 				else
 				{
@@ -228,6 +228,16 @@ public partial class Game : MonoBehaviour
 
 	public virtual void PlaySong()
 	{
+		MenuMusic.Stop();
+		if ( BattleSongs.Length > 0 )
+		{
+			BattleMusic.clip = BattleSongs[ UnityEngine.Random.Range( 0, BattleSongs.Length ) ];
+		}
+		BattleMusic.pitch = 1f;
+		if ( !Menus.MuteMusic )
+		{
+			BattleMusic.Play();
+		}
 	}
 
 	/// <summary>
@@ -256,11 +266,11 @@ public partial class Game : MonoBehaviour
 	{
 		if ( !App.cameraIntroPlayed )
 		{
-			yield return StartCoroutine( this.CameraIntroFade() );
+			yield return StartCoroutine( this.WalkingCameraIntroFade() );
 		}
 	}
 
-	public virtual IEnumerator CameraIntroFade()
+	public virtual IEnumerator WalkingCameraIntroFade()
 	{
 		// This clones this object and keeps only its "Camera" child, so the clone does nothing but
 		// show the view while the original is torn down.

@@ -42,7 +42,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(ChoosePlanetPlanet.CloudDensity.ToString(), ","), ChoosePlanetPlanet.CloudTransparency.ToString()));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.CloudDensity.ToString(), ","), Plan.CloudTransparency.ToString()));
 		}
 		text = RuntimeServices.op_Addition(text, ",,");
 		if (!Plan.City)
@@ -76,7 +76,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				result = default(UnityEngine.Quaternion);
+				result = UnityEngine.Quaternion.identity;
 			}
 		}
 		return result;

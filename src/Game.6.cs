@@ -92,7 +92,7 @@ public partial class Game : MonoBehaviour {
 		BattleMusic.Stop();
 		Menus.PlaySound(RecordScratchSource);
 	}
-	public virtual IEnumerator Destruct(int PlayerIndex) {
+	public virtual IEnumerator LegacyDestruct(int PlayerIndex) {
 		Camera.main.backgroundColor = Color.white;
 		AlarmFlash.gameObject.SetActive(true);
 
@@ -139,6 +139,8 @@ public partial class Game : MonoBehaviour {
 		Camera.main.backgroundColor = Color.white;
 
 		GameOverMenu.SetActive(true);
+
+		GameOverPayout(PusherIndex);
 
 		StartCoroutine("RotateGameOverSkybox");
 
@@ -334,7 +336,7 @@ public partial class Game : MonoBehaviour {
 			yield return null;
 		}
 	}
-	public virtual IEnumerator StartCountdown() {
+	public virtual IEnumerator LegacyStartCountdown() {
 		CountdownSequence.SetActive(true);
 		Menus.PlaySound(CountdownSource2);
 
@@ -741,7 +743,7 @@ public partial class Game : MonoBehaviour {
 		}
 	}
 
-	public virtual IEnumerator CheckCrew() {
+	public virtual IEnumerator LegacyCheckCrew() {
 		string UserID = Settings.DeviceID;
 
 		WWWForm form = new WWWForm();
@@ -761,9 +763,9 @@ public partial class Game : MonoBehaviour {
 					CrewLoadingWheel.SetActive(false);
 					CrewInMenu.SetActive(true);
 
-					CrewIcon.sprite = CrewIcons[YourCrew.Icon];
-					CrewTag.text = YourCrew.Tag;
-					CrewName.text = YourCrew.Name;
+					CrewMineIcon.sprite = CrewIcons[YourCrew.Icon];
+					CrewMineTag.text = YourCrew.Tag;
+					CrewMineName.text = YourCrew.Name;
 
 					string Message = "\"" + YourCrew.Motto + "\"";
 
@@ -771,14 +773,14 @@ public partial class Game : MonoBehaviour {
 						Message = "";
 					}
 
-					CrewMine.text = GetCrewCategoryText(YourCrew.Members.Length / CrewMembersLimit) + " " + "<color=\"blue\">:</color>" + " " + Message;
-					CrewMine2.text = CrewMine.text;
+					CrewMineMessage.text = GetCrewCategoryText(YourCrew.Members.Length / CrewMembersLimit) + " " + "<color=\"blue\">:</color>" + " " + Message;
+					CrewMineMessage2.text = CrewMineMessage.text;
 					CrewMineWeekly.text = YourCrew.Weekly.ToString() + CrewSuffix;
 					CrewMineCareer.text = YourCrew.Career.ToString() + CrewSuffix;
 					CrewAdmin.text = YourCrew.AdminName;
-					CrewFounded.text = YourCrew.FoundingDate;
+					CrewMineDescription.text = YourCrew.FoundingDate;
 
-					CrewSetMessageCard(YourCrew.Tag, YourCrew.Name, CrewMine.text, YourCrew.Members.Length + "/" + CrewMembersLimit, CrewWeekly.text, CrewCareer.text);
+					CrewSetMessageCard(YourCrew.Tag, YourCrew.Name, CrewMineMessage.text, YourCrew.Members.Length + "/" + CrewMembersLimit, CrewMineWeekly.text, CrewMineCareer.text);
 				}
 			}
 		} else {
@@ -957,7 +959,7 @@ public partial class Game : MonoBehaviour {
 		StopCoroutine("ScrollCrewJoinMottos");
 		StartCoroutine("ScrollCrewJoinMottos");
 	}
-	public virtual IEnumerator ScrollCrewJoinMottos() {
+	public virtual IEnumerator LegacyScrollCrewJoinMottos() {
 		float[] Counters = new float[2];
 		Text Chec = null;
 		int I;
@@ -1097,7 +1099,7 @@ public partial class Game : MonoBehaviour {
 			}
 		}
 	}
-	public virtual IEnumerator JoinCrew(int Index) {
+	public virtual IEnumerator LegacyJoinCrew(int Index) {
 		CrewOutMenu.SetActive(false);
 		CrewLoadingWheel.SetActive(true);
 
@@ -1144,7 +1146,7 @@ public partial class Game : MonoBehaviour {
 	public virtual void JoinCrewButton(int Index) {
 		StartCoroutine(JoinCrew(Index));
 	}
-	public virtual IEnumerator CrewCreate() {
+	public virtual IEnumerator LegacyCrewCreate() {
 		bool finishedSuccess = false;
 
 		IngameCrewSetupRename.interactable = false;
@@ -1160,7 +1162,7 @@ public partial class Game : MonoBehaviour {
 		CrewSetupRename.Input.interactable = true;
 
 		if (Tag.Length == 3) {
-			string Name = CrewSetupRename2.text;
+			string Name = CrewCreateName.text;
 
 			if (Name == "") {
 				Name = Menus.PlayerName;
@@ -1189,9 +1191,9 @@ public partial class Game : MonoBehaviour {
 						IngameCrewSetupRename.interactable = false;
 						CrewInMenu.SetActive(true);
 
-						CrewIcon.sprite = CrewIcons[YourCrew.Icon];
-						CrewTag.text = YourCrew.Tag;
-						CrewName.text = YourCrew.Name;
+						CrewMineIcon.sprite = CrewIcons[YourCrew.Icon];
+						CrewMineTag.text = YourCrew.Tag;
+						CrewMineName.text = YourCrew.Name;
 
 						string Message = "\"" + YourCrew.Motto + "\"";
 
@@ -1199,14 +1201,14 @@ public partial class Game : MonoBehaviour {
 							Message = "";
 						}
 
-						CrewMine.text = GetCrewCategoryText(YourCrew.Members.Length / CrewMembersLimit) + " " + "<color=\"blue\">:</color>" + " " + Message;
-						CrewMine2.text = CrewMine.text;
+						CrewMineMessage.text = GetCrewCategoryText(YourCrew.Members.Length / CrewMembersLimit) + " " + "<color=\"blue\">:</color>" + " " + Message;
+						CrewMineMessage2.text = CrewMineMessage.text;
 						CrewMineWeekly.text = YourCrew.Weekly.ToString() + CrewSuffix;
 						CrewMineCareer.text = YourCrew.Career.ToString() + CrewSuffix;
 						CrewAdmin.text = YourCrew.AdminName;
-						CrewFounded.text = YourCrew.FoundingDate;
+						CrewMineDescription.text = YourCrew.FoundingDate;
 
-						CrewSetMessageCard(YourCrew.Tag, YourCrew.Name, CrewMine.text, YourCrew.Members.Length + "/" + CrewMembersLimit, CrewWeekly.text, CrewCareer.text);
+						CrewSetMessageCard(YourCrew.Tag, YourCrew.Name, CrewMineMessage.text, YourCrew.Members.Length + "/" + CrewMembersLimit, CrewMineWeekly.text, CrewMineCareer.text);
 
 						finishedSuccess = true;
 					} else {

@@ -220,7 +220,7 @@ public partial class Game : MonoBehaviour
             if (CrewMineMessageRect.anchoredPosition.x < -CrewMineMessageRect.sizeDelta.x)
                 CrewMineMessageRect.anchoredPosition = new Vector2(Mathf.Max(CrewMineMessageParent.sizeDelta.x, CrewMineMessageRect2.anchoredPosition.x + CrewMineMessageRect2.sizeDelta.x + 70), CrewMineMessageRect.anchoredPosition.y);
             if (CrewMineMessageRect2.anchoredPosition.x < -CrewMineMessageRect2.sizeDelta.x)
-                CrewMineMessageRect2.anchoredPosition = new Vector2(Mathf.Max(CrewMineMessageParent.sizeDelta.x, CrewMineMessageRect.anchoredPosition.x + CrewMineMessageRect.sizeDelta.x), CrewMineMessageRect2.anchoredPosition.y);
+                CrewMineMessageRect2.anchoredPosition = new Vector2(Mathf.Max(CrewMineMessageParent.sizeDelta.x, CrewMineMessageRect.anchoredPosition.x + CrewMineMessageRect.sizeDelta.x + 70), CrewMineMessageRect2.anchoredPosition.y);
 
             yield return null;
         }
@@ -239,7 +239,7 @@ public partial class Game : MonoBehaviour
         CrewMineMessage2.text = CrewMineMessage.text;
     }
 
-    public virtual IEnumerator CheckChat()
+    public virtual IEnumerator LegacyCheckChat()
     {
         WWWForm Form = new WWWForm();
         Form.AddField("DeviceID", Settings.DeviceID);
@@ -277,13 +277,13 @@ public partial class Game : MonoBehaviour
         }
     }
 
-    public virtual IEnumerator CrewSendMessage()
+    public virtual IEnumerator LegacyCrewSendMessage()
     {
         WWWForm Form = new WWWForm();
         Form.AddField("DeviceID", Settings.DeviceID);
         Form.AddField("CrewID", Saver.GetInt("CrewID"));
-        Form.AddField("ChatText", CrewChatSendBox.text);
-        string scra = Menus.Hash(Menus.Hash(Menus.Hash(Settings.DeviceID + "SEND_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "SEND_SALT_PLACEHOLDER_2" + CrewChatSendBox.text));
+        Form.AddField("ChatText", CrewChatInput.text);
+        string scra = Menus.Hash(Menus.Hash(Menus.Hash(Settings.DeviceID + "SEND_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "SEND_SALT_PLACEHOLDER_2" + CrewChatInput.text));
         Form.AddField("scra", scra);
         WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewChat2.php", Form);
 
@@ -348,7 +348,7 @@ public partial class Game : MonoBehaviour
         return Value.Replace("<", "<\u200B");
     }
 
-    public virtual IEnumerator CrewBoards(int List)
+    public virtual IEnumerator LegacyCrewBoards(int List)
     {
         BoardToShow = List;
         CrewBoardsTitle.text = Loc.L("Top_Teams") + " (";

@@ -77,7 +77,7 @@ public partial class Game : MonoBehaviour
             }
             else if (Name == "MainLogs")
             {
-                this.StartCoroutine(this.StartLogs());
+                this.StartCoroutine(this.LoadLogs());
             }
             else if (Name == "MainArtifacts")
             {
@@ -642,11 +642,11 @@ public partial class Game : MonoBehaviour
             int t = (int)this.timeCount;
             if (name == "OppButton1")
             {
-                this.SpaceGameCenter("6:" + Menus.OnlinePlayers[1].Key + ":" + Menus.OnlinePlayers[1].Name + ":" + t);
+                this.SpaceGameCenter("6:" + Menus.OnlinePlayers[1].Key + ":" + t);
             }
             else
             {
-                this.SpaceGameCenter("6:" + Menus.OnlinePlayers[2].Key + ":" + Menus.OnlinePlayers[2].Name + ":" + t);
+                this.SpaceGameCenter("6:" + Menus.OnlinePlayers[2].Key + ":" + t);
             }
         }
     }

@@ -32,7 +32,7 @@ public partial class Game : MonoBehaviour
         DestinationPlanetForeignDistanceText.text = LYVisibleScalar.ToString("F1") + Loc.L("ly").ToUpper();
         TypewriterSource.volume = 0.6f;
         Menus.PlaySound(TypewriterSource);
-        for (int i = 0; i < MissionText.Length; i++)
+        for (int i = 0; i <= MissionText.Length; i++)
         {
             DestinationPlanetMissionText.text = MissionText.Substring(0, i);
             // Text appears at 0.03 s per character.
@@ -155,43 +155,6 @@ public partial class Game : MonoBehaviour
         StopCoroutine("SendLookInfo");
         StartCoroutine("SendLookInfo");
     }
-    IEnumerator SendLookInfo()
-    {
-        bool ForceSend = true;
-        while (true)
-        {
-            Quaternion TangibleAbsolute;
-            Quaternion CameraRotation = transform.rotation;
-            // The transform is briefly used as scratch space to build the yaw-only offset
-            // rotation. It is restored before any yield, so the rendered camera never shows the
-            // scratch value.
-            transform.rotation = Quaternion.identity;
-            transform.Rotate(new Vector3(0, ((Gyro)GetComponent(typeof(Gyro))).DefaultYRotation, 0), Space.World);
-            Quaternion OffsetRotation = transform.rotation;
-            transform.rotation = CameraRotation;
-            TangibleAbsolute = Quaternion.Inverse(OffsetRotation) * transform.rotation;
-            // The look is expressed relative to the yaw set as the gyro default, and RotateTowards
-            // caps it at 70 degrees from that heading, so peers never see a head turned further
-            // than that.
-            TangibleAbsolute = Quaternion.Inverse(OffsetRotation) * Quaternion.RotateTowards(OffsetRotation, transform.rotation, 70.0f);
-            // The first pass always sends. After that a message goes out only when the look has
-            // moved more than 5 degrees from the last sent one.
-            if (Quaternion.Angle(LastLook, TangibleAbsolute) > 5 || ForceSend)
-            {
-                LastLook = TangibleAbsolute;
-                string LookString = TangibleAbsolute.x + "," + TangibleAbsolute.y + "," + TangibleAbsolute.z + "," + TangibleAbsolute.w;
-                SendSMessage("5:" + Menus.MyKey + ":" + Menus.NEscapeURL(Menus.PlayerName) + ":" + LookString, false);
-                if (allFake)
-                {
-                    SpaceGameCenter("5:" + "aaa" + ":" + Menus.NEscapeURL(Menus.PlayerName) + ":" + LookString);
-                    SpaceGameCenter("5:" + "bbb" + ":" + Menus.NEscapeURL(Menus.PlayerName) + ":" + LookString);
-                }
-                ForceSend = false;
-            }
-            // With this wait, look messages go out at most five times a second.
-            yield return new WaitForSeconds(0.2f);
-        }
-    }
     IEnumerator SpaceMadnessTimer()
     {
         while (true)
@@ -228,7 +191,7 @@ public partial class Game : MonoBehaviour
             yield return new WaitForSeconds(1);
         }
     }
-    IEnumerator SpaceMadnessMonkeyTransform()
+    IEnumerator SpaceMadnessSequence()
     {
         yield return new WaitForSeconds(0.2f);
         float SpinSpeed;
@@ -354,7 +317,7 @@ public partial class Game : MonoBehaviour
             }
         }
         // The hit coordinates are truncated to whole numbers before sending.
-        SendSMessage("7:" + Menus.MyKey + ":" + (int)BulletHit.point.x + "," + (int)BulletHit.point.y + "," + (int)BulletHit.point.z + ":" + PlayerName);
+        SendSMessage("7:" + Menus.MyKey + ":" + (int)BulletHit.point.x + "," + (int)BulletHit.point.y + "," + (int)BulletHit.point.z + ":" + PlayerName, true);
         if (allFake && PlayerName != null)
         {
             SpaceGameCenter("7:" + "aaa" + ":" + (int)BulletHit.point.x + "," + (int)BulletHit.point.y + "," + (int)BulletHit.point.z + ":" + "Dalek42");

@@ -415,28 +415,27 @@ public class NDraw : MonoBehaviour
 	public virtual void LoadDraw ( string drawStr  )
 	{
 		ADrawLoad(curDraw, drawStr);
-		// The texture is built only the first time. After that LoadDraw changes curDraw but not
-		// curTex, so the displayed image does not follow.
+		// The texture is made on the first load and repainted from curDraw on every load.
 		if (!curTex)
 		{
 			curTex = new Texture2D(kPixelsPerSide, kPixelsPerSide, TextureFormat.ARGB32, false);
 			curTex.filterMode = FilterMode.Point;
-			Color[] colors = new Color[kPixelsPerSide * kPixelsPerSide];
-			for (int index = 0; index < curDraw.Length && index < colors.Length; index++)
-			{
-				if (curDraw[index] == (-1))
-				{
-					colors[index] = new Color(0, 0, 0, 0);
-				}
-				else
-				{
-					colors[index] = kColors[curDraw[index]];
-				}
-			}
-			curTex.SetPixels(colors);
-			curTex.Apply();
-			DrawSpace.sprite = Sprite.Create(curTex, new Rect(0, 0, kPixelsPerSide, kPixelsPerSide), new Vector2(0.5f, 0.5f), (float)kPixelsPerSide);
 		}
+		Color[] colors = new Color[kPixelsPerSide * kPixelsPerSide];
+		for (int index = 0; index < curDraw.Length && index < colors.Length; index++)
+		{
+			if (curDraw[index] == (-1))
+			{
+				colors[index] = new Color(0, 0, 0, 0);
+			}
+			else
+			{
+				colors[index] = kColors[curDraw[index]];
+			}
+		}
+		curTex.SetPixels(colors);
+		curTex.Apply();
+		DrawSpace.sprite = Sprite.Create(curTex, new Rect(0, 0, kPixelsPerSide, kPixelsPerSide), new Vector2(0.5f, 0.5f), (float)kPixelsPerSide);
 	}
 
 	public virtual void ShowDraw ( Action callback  )
