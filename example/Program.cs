@@ -1,0 +1,165 @@
+// The start program: the host's part. Builds the blank scene, runs the engine's frames and reads commands from standard input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using SocialService;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+	static int UrlsShown, SentShown, ErrorsShown;
+
+	public static int Main()
+	{
+		Headless.Reset();
+		Scene.Build();
+		Headless.Run(1f);
+		Console.WriteLine(Show());
+		Dictionary<string, string> before = Snapshot();
+		Report();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			string rest = words.Length > 1 ? words[1].Trim() : "";
+			if (words[0] == "quit")
+				break;
+			string result = Run(words[0], rest);
+			Console.WriteLine(result);
+			if (words[0] != "show")
+			{
+				Dictionary<string, string> after = Snapshot();
+				foreach (string key in before.Keys.Except(after.Keys).Where(k => !k.Contains('/')))
+					Console.WriteLine("  - " + key);
+				foreach (KeyValuePair<string, string> item in after.Where(i => !before.TryGetValue(i.Key, out string old) || old != i.Value))
+					Console.WriteLine(item.Key.Contains('/') ? "  " + item.Key + ": " + item.Value : "  + " + item.Key);
+				before = after;
+			}
+			Report();
+		}
+		Headless.Quit();
+		return 0;
+	}
+
+	/// <summary>
+	/// One command; input commands then run two frames so the scripts take the input in.
+	/// </summary>
+	static string Run(string command, string rest)
+	{
+		string[] args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		switch (command)
+		{
+			case "press":
+				return Settle(Headless.Press(rest) ? "pressed " + rest : "cannot press " + rest + " (no such button, hidden or disabled)");
+			case "type":
+				if (args.Length == 0)
+					return "usage: type FIELD TEXT";
+				string text = rest.Length > args[0].Length ? rest.Substring(args[0].Length + 1) : "";
+				return Settle(Headless.Type(args[0], text) ? "typed into " + args[0] : "cannot type into " + args[0] + " (no such field, hidden or disabled)");
+			case "touch":
+				if (args.Length != 3 || !float.TryParse(args[0], NumberStyles.Float, Inv, out float x) || !float.TryParse(args[1], NumberStyles.Float, Inv, out float y)
+					|| !Enum.TryParse(args[2], true, out TouchPhase phase))
+					return "usage: touch X Y began|moved|stationary|ended|canceled";
+				Input.SetTouches(new Touch { position = new Vector2(x, y), phase = phase });
+				return Settle("touched " + rest);
+			case "key":
+				Input.SetKeyDown(rest);
+				return Settle("key " + rest);
+			case "peer":
+				GameCenterPlugin.Receive(rest);
+				return Settle("peer message " + rest);
+			case "wait":
+				if (!float.TryParse(rest, NumberStyles.Float, Inv, out float seconds) || seconds < 0)
+					return "usage: wait SECONDS";
+				Headless.Run(seconds);
+				return "waited " + rest + " s";
+			case "show":
+				return Show();
+			default:
+				return "unknown command: " + command + " (press, type, touch, key, peer, wait, show, quit)";
+		}
+	}
+
+	static string Settle(string result)
+	{
+		Headless.RunFrames(2);
+		return result;
+	}
+
+	/// <summary>
+	/// The screen: each active menu with its texts and the buttons that can be pressed, then the
+	/// sign-in service's scores and achievements.
+	/// </summary>
+	public static string Show()
+	{
+		List<string> lines = new List<string>();
+		foreach (IGrouping<string, KeyValuePair<string, string>> menu in Snapshot().Where(i => i.Key.Contains('/')).GroupBy(i => i.Key.Split('/')[0]))
+		{
+			lines.Add("[" + menu.Key + "]");
+			lines.AddRange(menu.Select(i => "  " + i.Key.Substring(menu.Key.Length + 1) + ": " + i.Value));
+			string[] buttons = Buttons().Where(b => MenuOf(b.transform) == menu.Key).Select(b => b.gameObject.name).Distinct().ToArray();
+			if (buttons.Length > 0)
+				lines.Add("  buttons: " + string.Join(", ", buttons));
+		}
+		lines.Add("scores: " + string.Join(", ", GameCenterPlugin.Scores.Select(s => s.Key + "=" + s.Value)));
+		lines.Add("achievements: " + string.Join(", ", GameCenterPlugin.Achievements.Keys));
+		return string.Join(Environment.NewLine, lines);
+	}
+
+	/// <summary>
+	/// Active menus (keys without '/') and the texts shown under them ("Menu/Object").
+	/// </summary>
+	static Dictionary<string, string> Snapshot()
+	{
+		Dictionary<string, string> shown = new Dictionary<string, string>();
+		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))
+			foreach (Text text in root.GetComponentsInChildren<Text>(false).Where(t => t.text != ""))
+			{
+				string menu = MenuOf(text.transform) ?? root.name;
+				shown[menu] = "";
+				shown[menu + "/" + Label(text.transform, menu)] = text.text.Replace("\n", " | ");
+			}
+		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))
+			foreach (Transform item in root.GetComponentsInChildren<Transform>(false).Where(t => IsMenu(t)))
+				shown[item.name] = "";
+		return shown;
+	}
+
+	static bool IsMenu(Transform item) => item.name.EndsWith("Menu") && !item.GetComponent<Button>();
+
+	static string MenuOf(Transform item)
+	{
+		for (Transform at = item.parent; at != null; at = at.parent)
+			if (IsMenu(at))
+				return at.name;
+		return null;
+	}
+
+	static string Label(Transform item, string menu)
+	{
+		string name = item.name;
+		for (Transform at = item.parent; at != null && at.name != menu && !IsMenu(at); at = at.parent)
+			name = at.name + "." + name;
+		return name;
+	}
+
+	static IEnumerable<Button> Buttons() => Headless.Roots.Where(r => r.activeSelf).SelectMany(r => r.GetComponentsInChildren<Button>(false)).Where(b => b.interactable);
+
+	static void Report()
+	{
+		foreach (string url in Headless.OpenedURLs.Skip(UrlsShown))
+			Console.WriteLine("  opened URL: " + url);
+		foreach (string message in GameCenterPlugin.Sent.Skip(SentShown).Where(m => !m.StartsWith("5:")))
+			Console.WriteLine("  sent to peers: " + message);
+		foreach (Exception error in Headless.Errors.Skip(ErrorsShown))
+			Console.WriteLine("  error: " + error.GetType().Name + ": " + error.Message);
+		UrlsShown = Headless.OpenedURLs.Count;
+		SentShown = GameCenterPlugin.Sent.Count;
+		ErrorsShown = Headless.Errors.Count;
+	}
+}
