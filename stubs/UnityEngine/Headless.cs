@@ -88,11 +88,14 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
+		// A press on a button clicks it; a press on a toggle flips it.
 		public static bool Press(string name)
 		{
 			var b = FindNamed<UnityEngine.UI.Button>(name);
-			if (b is null || !b.interactable || !b.enabled) return false;
-			try { b.onClick.Invoke(); } catch (Exception ex) { Fail(ex); }
+			var t = b is null ? FindNamed<UnityEngine.UI.Toggle>(name) : null;
+			UnityEngine.UI.Selectable s = (UnityEngine.UI.Selectable)b ?? t;
+			if (s is null || !s.interactable || !s.enabled) return false;
+			try { if (b is null) t.isOn = !t.isOn; else b.onClick.Invoke(); } catch (Exception ex) { Fail(ex); }
 			return true;
 		}
 
