@@ -97,7 +97,8 @@ public static class Scene
 		GameObject[] menus = Objects.Values.Where(o => (o.name.EndsWith("Menu") && !o.GetComponent<Button>()) || o.name == "ArtifactSoloBackdrop").ToArray();
 		foreach (GameObject hidden in menus.Concat(new[] { "CrewLoadingWheel", "FadeImage", "FadeLightImage", "AlarmFlash", "InGameStun" }.Select(n => Objects[n])))
 			hidden.SetActive(false);
-		host.GetComponent<Game>().MenusToHide = menus.Where(o => o.name != "PopupMenu" && o.name != "TextInputMenu").ToArray();
+		// The screens LoadGame hides: the top-level menus, whose own code sets their inner menus.
+		host.GetComponent<Game>().MenusToHide = menus.Where(o => o.transform.parent == Canvas.transform && o.name != "PopupMenu" && o.name != "TextInputMenu").ToArray();
 		for (int i = 0; i < 8; i++)
 			Headless.RegisterResource("CrewIcon" + i, Blank<Sprite>("CrewIcon" + i));
 		Game game = host.GetComponent<Game>();
@@ -259,13 +260,17 @@ public static class Scene
 			Make(child, typeof(Text), game.CrewMineMembersRow.transform, false);
 		GameObject kick = Make("KickButton", typeof(Button), game.CrewKickMenu.transform, false);
 		Make("Label", typeof(Text), kick.transform, false);
+		Make("CrewChatMessageObject", typeof(Text));
 		Make("InGamePlus", typeof(Text));
 		Make("InGamePlus", typeof(Gradienta));
 		foreach (string name in new[] { "InGameChatbox", "InGamePlanet", "WorldPlanet", "DestinationPlanet", "ChoosePlanetPlanet" })
 			Make(name, typeof(Image));
 		((RectTransform)Objects["InGameRewardBar"].transform).sizeDelta = new Vector2(600, 20);
 		((RectTransform)Objects["CrewMineMessageParent"].transform).sizeDelta = new Vector2(400, 30);
-		Make("TheButtonCollider", typeof(SphereCollider)).GetComponent<SphereCollider>().radius = 1.5f;
+		// The self destruct button stands on a console between the seats, up to eye height.
+		BoxCollider console = Make("TheButtonCollider", typeof(BoxCollider)).GetComponent<BoxCollider>();
+		console.center = new Vector3(0, 1.5f, 0);
+		console.size = new Vector3(0.6f, 3, 0.6f);
 		Objects["ButtonObject"].transform.position = new Vector3(64, -5, 9);
 		NDraw draw = game.GetComponent<NDraw>();
 		Make("ColorPicker", typeof(Button), draw.ColorHolder.transform, false).AddComponent<Image>();
