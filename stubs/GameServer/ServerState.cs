@@ -30,6 +30,12 @@ namespace GameServer
 		readonly List<Flight> flights = new List<Flight>();
 		int lastDevice, lastCrew, lastMessage;
 
+		/// <summary>The last sign-in report a device sent (GCStat.php), for a host to read.</summary>
+		public string SignInReport(string deviceId)
+		{
+			lock (gate) return devices.TryGetValue(deviceId, out Device d) ? d.GCStat : null;
+		}
+
 		/// <summary>Answers one request; null when the endpoint is not served (the front end replies 404).</summary>
 		public string Handle(string endpoint, IDictionary<string, string> fields)
 		{
