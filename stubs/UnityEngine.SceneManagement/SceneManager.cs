@@ -1,8 +1,7 @@
-// Stand-in for the engine's scene loading (headless: only logged).
+// Stand-in for the engine's scene management namespace, which the scripts import but do not call.
 namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		public static void LoadScene(int sceneBuildIndex) => Debug.Log("LoadScene " + sceneBuildIndex);
 	}
 }

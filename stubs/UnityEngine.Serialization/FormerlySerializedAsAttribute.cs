@@ -1,11 +1,9 @@
-// Stand-in for the engine's serialization rename attribute.
+// Stand-in for the engine's serialization namespace, which the scripts import but do not call.
 using System;
 
 namespace UnityEngine.Serialization
 {
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class FormerlySerializedAsAttribute : Attribute
 	{
-		public FormerlySerializedAsAttribute(string oldName) { }
 	}
 }

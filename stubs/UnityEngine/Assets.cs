@@ -38,9 +38,7 @@ namespace UnityEngine
 
 		// Row-major from the bottom-left corner.
 		public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-		public Color[] GetPixels() => (Color[])pixels.Clone();
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) => pixels.Length == 0 ? default : pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void Apply() { }
 	}
 

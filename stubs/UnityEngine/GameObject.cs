@@ -113,7 +113,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
@@ -148,9 +147,7 @@ namespace UnityEngine
 		public override string name { get => go is null ? base.name : go.name; set { if (go is null) base.name = value; else go.name = value; } }
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 		internal virtual void OnCloned() { }
 	}
@@ -158,7 +155,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isActiveAndEnabled => enabled && !(go is null) && go.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -186,8 +182,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) => Headless.StopRoutines(r => ReferenceEquals(r.owner, this) && r.name == methodName);
-		public void StopCoroutine(IEnumerator routine) => Headless.StopRoutines(r => ReferenceEquals(r.owner, this) && r.e == routine);
-		public void StopCoroutine(Coroutine routine) => Headless.StopRoutines(r => ReferenceEquals(r.owner, this) && ReferenceEquals(r.handle, routine));
 		public void StopAllCoroutines() => Headless.StopRoutines(r => ReferenceEquals(r.owner, this));
 	}
 }

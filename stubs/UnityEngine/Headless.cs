@@ -24,7 +24,7 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static bool begun;
 		internal static double now;
-		static List<(Object obj, double at)> pendingDestroys = new List<(Object, double)>();
+		static List<Object> pendingDestroys = new List<Object>();
 
 		public static IReadOnlyList<GameObject> Roots => objects.FindAll(g => !g.destroyed && g._t.p is null);
 
@@ -83,8 +83,9 @@ namespace UnityEngine
 			foreach (var mb in Behaviours()) if (mb.started && Live(mb)) Call(mb, 2);
 			ResumeRoutines();
 			foreach (var mb in Behaviours()) if (mb.started && Live(mb)) Call(mb, 3);
-			for (int i = 0; i < pendingDestroys.Count; i++)
-				if (pendingDestroys[i].at <= now + 1e-6) { var o = pendingDestroys[i].obj; pendingDestroys.RemoveAt(i--); DestroyNow(o); }
+			var destroyed = pendingDestroys.ToArray();
+			pendingDestroys.Clear();
+			foreach (var o in destroyed) DestroyNow(o);
 			Input.EndFrame();
 		}
 
@@ -175,10 +176,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void ScheduleDestroy(Object obj, float delay)
+		internal static void ScheduleDestroy(Object obj)
 		{
-			if (obj is null) return;
-			pendingDestroys.Add((obj, now + Math.Max(0f, delay)));
+			if (!(obj is null)) pendingDestroys.Add(obj);
 		}
 
 		internal static void DestroyNow(Object obj)

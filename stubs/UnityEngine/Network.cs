@@ -22,7 +22,6 @@ namespace UnityEngine
 		public string url { get; }
 		public string text { get; } = "";
 		public string error { get; }
-		public bool isDone => true;
 
 		public WWW(string url) : this(url, null) { }
 

@@ -32,11 +32,8 @@ namespace UnityEngine
 			(T)Clone(original, parent, instantiateInWorldSpace, false, default, default);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
 			(T)Clone(original, null, true, true, position, rotation);
-		public static Object Instantiate(Object original) => Clone(original, null, false, false, default, default);
 
-		public static void Destroy(Object obj) => Headless.ScheduleDestroy(obj, 0f);
-		public static void Destroy(Object obj, float t) => Headless.ScheduleDestroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Headless.DestroyNow(obj);
+		public static void Destroy(Object obj) => Headless.ScheduleDestroy(obj);
 
 		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
 		{

@@ -16,15 +16,13 @@ namespace UnityEngine
 		static HashSet<string> keys = new HashSet<string>(), pendingKeys = new HashSet<string>();
 
 		public static Touch[] touches => (Touch[])current.Clone();
-		public static int touchCount => current.Length;
-		public static Vector3 mousePosition { get; private set; }
+		public static Vector3 mousePosition => Vector3.zero;
 		public static Gyroscope gyro { get; private set; } = new Gyroscope();
 		public static bool GetKeyDown(string name) => keys.Contains(name);
 
-		// Host side: input for the next frame only (touches, key downs); the mouse position persists.
+		// Host side: input for the next frame only (touches, key downs).
 		public static void SetTouches(params Touch[] touches) { pending = touches ?? new Touch[0]; }
 		public static void SetKeyDown(string key) { pendingKeys.Add(key); }
-		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 
 		internal static void BeginFrame()
 		{
@@ -37,7 +35,7 @@ namespace UnityEngine
 		internal static void ResetAll()
 		{
 			current = new Touch[0]; pending = new Touch[0]; keys.Clear(); pendingKeys.Clear();
-			mousePosition = Vector3.zero; gyro = new Gyroscope();
+			gyro = new Gyroscope();
 		}
 	}
 

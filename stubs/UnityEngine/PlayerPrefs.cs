@@ -29,7 +29,6 @@ namespace UnityEngine
 					switch (parts[0])
 					{
 						case "i": if (int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i)) store[key] = i; break;
-						case "f": if (float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f)) store[key] = f; break;
 						case "s": store[key] = v; break;
 					}
 				}
@@ -45,12 +44,7 @@ namespace UnityEngine
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 		public static void SetInt(string key, int value) => Store[key] = value;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-		public static void SetFloat(string key, float value) => Store[key] = value;
 		public static bool HasKey(string key) => Store.ContainsKey(key);
-		public static void DeleteKey(string key) => Store.Remove(key);
-		public static void DeleteAll() => Store.Clear();
 
 		public static void Save()
 		{
@@ -59,7 +53,7 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var kv in s)
 			{
-				string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+				string kind = kv.Value is int ? "i" : "s";
 				string text = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(kind).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(text)).Append('\n');
 			}
