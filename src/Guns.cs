@@ -26,6 +26,7 @@ public class Guns : MonoBehaviour
 	public static int TierCDecreasePerGame = 1;
 
 	static Guns Instance;
+	static int Equipped;
 	Vector3[] RestPositions;
 
 	public static bool UseVibration
@@ -65,6 +66,7 @@ public class Guns : MonoBehaviour
 	public static void Equip(int WeaponIndex)
 	{
 		Unequip();
+		Equipped = WeaponIndex;
 		Weapon = Instance.Weapons[WeaponIndex].Model;
 		Weapon.transform.localPosition = Instance.RestPositions[WeaponIndex];
 		Weapon.SetActive(true);
@@ -91,7 +93,7 @@ public class Guns : MonoBehaviour
 		{
 			return;
 		}
-		Weapon.transform.localPosition = RestPositions[System.Array.IndexOf(WeaponModels, Weapon)];
+		Weapon.transform.localPosition = RestPositions[Equipped];
 		if (!AllowFireReload || AmmoRemaining <= 0)
 		{
 			return;
@@ -111,7 +113,7 @@ public class Guns : MonoBehaviour
 		AmmoRemaining--;
 		if (!Menus.MuteSounds && FireSource)
 		{
-			FireSource.clip = Weapons[System.Array.IndexOf(WeaponModels, Weapon)].Fire;
+			FireSource.clip = Weapons[Equipped].Fire;
 			FireSource.Play();
 		}
 		Ray Aim = Camera.main.ScreenPointToRay(new Vector3(Camera.main.pixelWidth / 2, Camera.main.pixelHeight / 2, 0));
