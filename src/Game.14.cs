@@ -65,19 +65,11 @@ public partial class Game : MonoBehaviour
 	/// </summary>
 	void SeatMonkey(int Seat)
 	{
-		SpaceMonkey Monkey = SpaceMonkeys[Seat];
-		if (Monkey.Model)
+		if (SpaceMonkeys[Seat].Model)
 		{
-			Destroy(Monkey.Model);
+			Destroy(SpaceMonkeys[Seat].Model);
 		}
-		Monkey.Model = null;
-		Monkey.Gun = null;
-		Monkey.GunParticle = null;
-		Monkey.GunFlare = null;
-		Monkey.Stunned = false;
-		Monkey.WeaponDrawn = false;
-		Monkey.StunCounter = 0;
-		Monkey.LookDirection = Quaternion.identity;
+		SpaceMonkey Monkey = SpaceMonkeys[Seat] = new SpaceMonkey();
 		MonkeyNames[Seat].gameObject.SetActive(false);
 		MonkeyShadows[Seat].SetActive(Seat < Menus.OnlinePlayers.Count);
 		if (Seat >= Menus.OnlinePlayers.Count)
