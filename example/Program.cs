@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public static class Program
 {
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-	static int UrlsShown, SentShown, ErrorsShown;
+	static int UrlsShown, SentShown, ErrorsShown, VibrationsShown;
 
 	public static int Main()
 	{
@@ -92,7 +92,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The screen: each active menu with its texts and the buttons that can be pressed, then the
+	/// The screen: each active menu with its texts and the buttons that can be pressed, then the URLs
+	/// opened, the messages sent to the other players (but the look updates), the vibrations and the
 	/// sign-in service's scores and achievements.
 	/// </summary>
 	public static string Show()
@@ -106,6 +107,9 @@ public static class Program
 			if (buttons.Length > 0)
 				lines.Add("  buttons: " + string.Join(", ", buttons));
 		}
+		lines.Add("URLs opened: " + string.Join(" ", Headless.OpenedURLs));
+		lines.Add("sent to peers: " + string.Join(" ", GameCenterPlugin.Sent.Where(m => !m.StartsWith("5:"))));
+		lines.Add("vibrations: " + Headless.Vibrations);
 		lines.Add("scores: " + string.Join(", ", GameCenterPlugin.Scores.Select(s => s.Key + "=" + s.Value)));
 		lines.Add("achievements: " + string.Join(", ", GameCenterPlugin.Achievements.Keys));
 		return string.Join(Environment.NewLine, lines);
@@ -156,10 +160,13 @@ public static class Program
 			Console.WriteLine("  opened URL: " + url);
 		foreach (string message in GameCenterPlugin.Sent.Skip(SentShown).Where(m => !m.StartsWith("5:")))
 			Console.WriteLine("  sent to peers: " + message);
+		if (Headless.Vibrations > VibrationsShown)
+			Console.WriteLine("  vibrated");
 		foreach (Exception error in Headless.Errors.Skip(ErrorsShown))
 			Console.WriteLine("  error: " + error.GetType().Name + ": " + error.Message);
 		UrlsShown = Headless.OpenedURLs.Count;
 		SentShown = GameCenterPlugin.Sent.Count;
 		ErrorsShown = Headless.Errors.Count;
+		VibrationsShown = Headless.Vibrations;
 	}
 }
