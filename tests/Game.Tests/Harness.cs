@@ -28,14 +28,20 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		Server = new GameServer.Server("http://127.0.0.1:" + port + "/");
 		Server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
 		Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
+	}
+
+	protected static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 
 	protected Game Game => Host.GetComponent<Game>();

@@ -14,10 +14,7 @@ public class RuleTests : GameTest
 	/// </summary>
 	static HttpListener Answer(string reply)
 	{
-		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
