@@ -179,10 +179,10 @@ public partial class Game : MonoBehaviour
 		GameOverRankBadgeNext.sprite = GetRankBadge(LevelBefore + 1);
 		GameOverRankTitleNext.text = GetRankName(LevelBefore + 1);
 		StartCoroutine(GameOverXPBar(ProgressBefore, Menu.Progress(), Menu.Level() > LevelBefore, Earned));
-		// A ban follows TuneConsecutivesForBan matches in a row without self-destruct and lasts
+		// A ban follows TuneConsecutivesForBan matches in a row with a self-destruct and lasts
 		// TuneBanPunishment matches.
 		int Bans = Saver.GetInt("Bans");
-		int Streak = YouPushedIt ? 0 : Saver.GetInt("MatchesWithoutDestruct") + 1;
+		int Streak = YouPushedIt ? Saver.GetInt("ConsecutiveDestructs") + 1 : 0;
 		if (Bans > 0)
 		{
 			Saver.Set("Bans", Bans - 1);
@@ -190,11 +190,11 @@ public partial class Game : MonoBehaviour
 		else if (Streak >= Menus.Tune("TuneConsecutivesForBan"))
 		{
 			Saver.Set("Bans", (int)Menus.Tune("TuneBanPunishment"));
-			Saver.Set("MatchesWithoutDestruct", 0);
+			Saver.Set("ConsecutiveDestructs", 0);
 		}
 		else
 		{
-			Saver.Set("MatchesWithoutDestruct", Streak);
+			Saver.Set("ConsecutiveDestructs", Streak);
 		}
 		Saver.Save();
 	}

@@ -688,8 +688,8 @@ public partial class Game : UnityEngine.MonoBehaviour
         Menus.TuneAdd("TuneMinimumRewards", (float)4);
         Menus.TuneAdd("TuneExtraRewards", (float)4);
         
-        // A ban follows this many matches in a row without self-destruct.
-        Menus.TuneAdd("TuneConsecutivesForBan", (float)2); //How many matches you have to not destroy in a row to get banned
+        // A ban follows this many matches in a row with a self-destruct.
+        Menus.TuneAdd("TuneConsecutivesForBan", (float)2); //How many matches you have to destroy in a row to get banned
         // A banned player cannot self-destruct for this many matches.
         Menus.TuneAdd("TuneBanPunishment", (float)2); // How many matches you can't destroy for if banned
         

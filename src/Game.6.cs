@@ -280,6 +280,7 @@ public partial class Game : MonoBehaviour {
 		}
 	}
 	public virtual void GameOverStep4() {
+		IsGameOver = false;
 		StartCoroutine(Menu.LoadGame(0));
 	}
 	public virtual IEnumerator GameOverXPBar(float PreviousProgress, float NewProgress, bool GainedLevel, int XPEarned) {

@@ -252,13 +252,18 @@ public class RuleTests : GameTest
 	}
 
 	/// <summary>
-	/// Flies until another player's push ends the match, then goes back to the main menu.
+	/// Flies until the ship is destroyed, by your held press or by another player's push, then
+	/// goes back to the main menu.
 	/// </summary>
-	void LoseShipToOpponent()
+	void EndMatch(bool selfDestruct)
 	{
 		Fly();
-		GameCenterPlugin.Receive("6:aaa:3");
+		if (selfDestruct)
+			Touch(667, 200, TouchPhase.Began);
+		else
+			GameCenterPlugin.Receive("6:aaa:3");
 		Until(() => Shown("GameOverMenu"), 30);
+		Assert.Equal(selfDestruct, Text("GameOverDesc") == "You destroyed the ship!");
 		Press("GameOverContinue");
 		if (Shown("GameOverVideoButtons"))
 			Press("GameOverVideoCancel");
@@ -266,12 +271,14 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void TwoMatchesWithoutSelfDestructBanItForTwoMatches()
+	public void TwoSelfDestructsInARowBanItForTwoMatchesAndAMatchWithoutOneResetsTheCount()
 	{
 		Launch();
-		LoseShipToOpponent();
+		EndMatch(true);
+		EndMatch(false);
+		EndMatch(true);
 		Assert.Equal(0, PlayerPrefs.GetInt("Bans"));
-		LoseShipToOpponent();
+		EndMatch(true);
 		Assert.Equal(2, PlayerPrefs.GetInt("Bans"));
 		Fly();
 		Touch(667, 200, TouchPhase.Began);
@@ -282,6 +289,18 @@ public class RuleTests : GameTest
 		Until(() => Shown("GameOverMenu"), 30);
 		Assert.Equal(1, PlayerPrefs.GetInt("Bans"));
 		Assert.Equal("Player" , Text("GameOverDesc").Substring(0, 6));
+	}
+
+	[Fact]
+	public void AfterAMatchTheCollectionsSingleViewOffersBack()
+	{
+		Launch(setup: () => PlayerPrefs.SetInt("Artifact0", 1));
+		EndMatch(false);
+		Assert.True(Shown("MainMenu"));
+		Press("MainArtifacts");
+		Press("0");
+		Assert.True(Shown("ArtifactsSoloBack"));
+		Assert.False(Shown("ArtifactsSoloContinue"));
 	}
 
 	[Fact]
