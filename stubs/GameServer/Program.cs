@@ -1,6 +1,7 @@
 // Stand-in for the game's server: console entry point (loopback only).
 using System;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace GameServer
@@ -24,10 +25,11 @@ namespace GameServer
 					Console.Error.WriteLine("cannot listen on " + prefix + ": " + e.Message);
 					return 1;
 				}
-				Console.WriteLine("listening on " + prefix);
+				Console.WriteLine("listening on " + prefix + " (Ctrl+C stops)");
+				server.Log = Console.Out;
 				ManualResetEventSlim stop = new ManualResetEventSlim();
+				using PosixSignalRegistration terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, e => { e.Cancel = true; stop.Set(); });
 				Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
-				new Thread(() => { while (Console.ReadLine() != null) { } stop.Set(); }) { IsBackground = true }.Start();
 				stop.Wait();
 			}
 			return 0;

@@ -14,6 +14,9 @@ namespace GameServer
 
 		public ServerState State { get; } = new ServerState();
 
+		/// <summary>Where one line per request goes (endpoint, device, reply); null: nowhere.</summary>
+		public TextWriter Log { get; set; }
+
 		/// <summary>prefix: e.g. "http://127.0.0.1:5080/"; any host but 127.0.0.1 or localhost throws ArgumentException.</summary>
 		public Server(string prefix)
 		{
@@ -58,7 +61,9 @@ namespace GameServer
 				string type = request.ContentType ?? "";
 				if (request.HttpMethod == "POST" && request.HasEntityBody && (type == "" || type.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)))
 					using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8)) ParseForm(reader.ReadToEnd(), fields);
-				string reply = State.Handle(path.Substring(path.LastIndexOf('/') + 1), fields);
+				string endpoint = path.Substring(path.LastIndexOf('/') + 1);
+				string reply = State.Handle(endpoint, fields);
+				Log?.WriteLine(endpoint + " device " + (fields.TryGetValue("DeviceID", out string device) ? device : "-") + ": " + (reply ?? "not found"));
 				byte[] body = Encoding.UTF8.GetBytes(reply ?? "not found");
 				HttpListenerResponse response = context.Response;
 				response.StatusCode = reply == null ? 404 : 200;

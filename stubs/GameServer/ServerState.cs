@@ -112,7 +112,7 @@ namespace GameServer
 							Member me = MemberOf(d);
 							if (me.Week != WeekStart().Ticks) { me.Weekly = 0; me.Week = WeekStart().Ticks; }
 							me.Weekly += progress;
-							me.Career += N("Progress2");
+							me.Career += progress + N("Progress2");
 							if (name != "") me.Name = name;
 						}
 						Flight f = new Flight { Who = d, Start = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Distance = distance, Abandoned = distance < 100 };

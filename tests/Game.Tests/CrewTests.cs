@@ -176,7 +176,7 @@ public class CrewTests : GameTest
 			["DeviceID"] = device, ["PlayerName"] = "Cap" + device, ["CrewName"] = name, ["CrewTag"] = "OTH", ["CrewIcon"] = "1", ["CrewPrivacy"] = "0",
 		};
 		Server.State.Handle("CrewCreate.php", fields);
-		Server.State.Handle("CrewAdvance.php", new System.Collections.Generic.Dictionary<string, string> { ["DeviceID"] = device, ["Progress"] = weekly.ToString(), ["Progress2"] = (2 * weekly).ToString() });
+		Server.State.Handle("CrewAdvance.php", new System.Collections.Generic.Dictionary<string, string> { ["DeviceID"] = device, ["Progress"] = weekly.ToString(), ["Progress2"] = weekly.ToString() });
 	}
 
 	[Fact]
@@ -225,7 +225,7 @@ public class CrewTests : GameTest
 		Until(() => Shown("GameOverMenu"), 130);
 		int weekly = int.Parse(Text("GameOverWeekly"));
 		Wait(0.5f);
-		Assert.Equal(weekly + ",0", Server.State.Handle("CrewCheck.php", new System.Collections.Generic.Dictionary<string, string> { ["DeviceID"] = Device }).Split(';')[4].Split(',', 3)[2]);
+		Assert.Equal(weekly + "," + weekly, Server.State.Handle("CrewCheck.php", new System.Collections.Generic.Dictionary<string, string> { ["DeviceID"] = Device }).Split(';')[4].Split(',', 3)[2]);
 		Assert.Equal(weekly.ToString(), Text("ScoreWeekly"));
 	}
 }
