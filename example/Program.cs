@@ -10,12 +10,13 @@ using UnityEngine.UI;
 public static class Program
 {
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-	static int UrlsShown, SentShown, ErrorsShown, VibrationsShown;
+	static int UrlsShown, SentShown, ErrorsShown, VibrationsShown, LeaderboardsShown, AchievementsShown;
+	static Game Host;
 
 	public static int Main()
 	{
 		Headless.Reset();
-		Scene.Build();
+		Host = Scene.Build().GetComponent<Game>();
 		Headless.Run(1f);
 		Console.WriteLine(Show());
 		Dictionary<string, string> before = Snapshot();
@@ -73,6 +74,12 @@ public static class Program
 			case "peer":
 				GameCenterPlugin.Receive(rest);
 				return Settle("peer message " + rest);
+			case "disconnect":
+				OnlinePlayer player = Menus.OnlinePlayers.Find(p => p.Name == rest);
+				if (player == null)
+					return "no seat's player is named " + rest;
+				GameCenterPlugin.Disconnect(player.GCID);
+				return Settle("disconnected " + rest);
 			case "wait":
 				if (!float.TryParse(rest, NumberStyles.Float, Inv, out float seconds) || seconds < 0)
 					return "usage: wait SECONDS";
@@ -81,7 +88,7 @@ public static class Program
 			case "show":
 				return Show();
 			default:
-				return "unknown command: " + command + " (press, type, touch, key, peer, wait, show, quit)";
+				return "unknown command: " + command + " (press, type, touch, key, peer, disconnect, wait, show, quit)";
 		}
 	}
 
@@ -92,21 +99,27 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The screen: each active menu with its texts and the buttons that can be pressed, then the URLs
-	/// opened, the messages sent to the other players (but the look updates), the vibrations and the
-	/// sign-in service's scores and achievements.
+	/// The screen: each active menu with its texts, its off marks and the buttons that can be pressed,
+	/// then the music playing, the URLs opened, the messages sent to the other players (but the look
+	/// updates), the vibrations and the sign-in service's scores and achievements.
 	/// </summary>
 	public static string Show()
 	{
 		List<string> lines = new List<string>();
-		foreach (IGrouping<string, KeyValuePair<string, string>> menu in Snapshot().Where(i => i.Key.Contains('/')).GroupBy(i => i.Key.Split('/')[0]))
+		Dictionary<string, string> shown = Snapshot();
+		foreach (string menu in shown.Keys.Where(k => !k.Contains('/')))
 		{
-			lines.Add("[" + menu.Key + "]");
-			lines.AddRange(menu.Select(i => "  " + i.Key.Substring(menu.Key.Length + 1) + ": " + i.Value));
-			string[] buttons = Buttons().Where(b => MenuOf(b.transform) == menu.Key).Select(b => b.gameObject.name).Distinct().ToArray();
+			lines.Add("[" + menu + "]");
+			lines.AddRange(shown.Where(i => i.Key.StartsWith(menu + "/")).Select(i => "  " + i.Key.Substring(menu.Length + 1) + ": " + i.Value));
+			string[] marks = Headless.Roots.Where(r => r.activeSelf).SelectMany(r => r.GetComponentsInChildren<Transform>(false))
+				.Where(t => t.name.EndsWith("Cancel") && !t.GetComponent<Button>() && MenuOf(t) == menu).Select(t => t.name).ToArray();
+			if (marks.Length > 0)
+				lines.Add("  marks: " + string.Join(", ", marks));
+			string[] buttons = Buttons().Where(b => MenuOf(b.transform) == menu).Select(b => b.gameObject.name).Distinct().ToArray();
 			if (buttons.Length > 0)
 				lines.Add("  buttons: " + string.Join(", ", buttons));
 		}
+		lines.Add("music: " + (Host.MenuMusic.isPlaying ? "menu" : Host.BattleMusic.isPlaying ? "battle" : "none"));
 		lines.Add("URLs opened: " + string.Join(" ", Headless.OpenedURLs));
 		lines.Add("sent to peers: " + string.Join(" ", GameCenterPlugin.Sent.Where(m => !m.StartsWith("5:"))));
 		lines.Add("vibrations: " + Headless.Vibrations);
@@ -122,11 +135,14 @@ public static class Program
 	{
 		Dictionary<string, string> shown = new Dictionary<string, string>();
 		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))
-			foreach (Text text in root.GetComponentsInChildren<Text>(false).Where(t => t.text != ""))
+			foreach (Text text in root.GetComponentsInChildren<Text>(false).Where(t => t.text != "" && t.color.a > 0))
 			{
 				string menu = MenuOf(text.transform) ?? root.name;
 				shown[menu] = "";
-				shown[menu + "/" + Label(text.transform, menu)] = text.text.Replace("\n", " | ");
+				string key = menu + "/" + Label(text.transform, menu);
+				for (int repeat = 2; shown.ContainsKey(key); repeat++)
+					key = menu + "/" + Label(text.transform, menu) + " #" + repeat;
+				shown[key] = text.text.Replace("\n", " | ");
 			}
 		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))
 			foreach (Transform item in root.GetComponentsInChildren<Transform>(false).Where(t => IsMenu(t)))
@@ -162,11 +178,17 @@ public static class Program
 			Console.WriteLine("  sent to peers: " + message);
 		if (Headless.Vibrations > VibrationsShown)
 			Console.WriteLine("  vibrated");
+		if (GameCenterPlugin.LeaderboardsShown > LeaderboardsShown)
+			Console.WriteLine("  the sign-in service shows the leaderboards");
+		if (GameCenterPlugin.AchievementsShown > AchievementsShown)
+			Console.WriteLine("  the sign-in service shows the achievements");
 		foreach (Exception error in Headless.Errors.Skip(ErrorsShown))
 			Console.WriteLine("  error: " + error.GetType().Name + ": " + error.Message);
 		UrlsShown = Headless.OpenedURLs.Count;
 		SentShown = GameCenterPlugin.Sent.Count;
 		ErrorsShown = Headless.Errors.Count;
 		VibrationsShown = Headless.Vibrations;
+		LeaderboardsShown = GameCenterPlugin.LeaderboardsShown;
+		AchievementsShown = GameCenterPlugin.AchievementsShown;
 	}
 }

@@ -38,7 +38,7 @@ public static class Scene
 		"SettingsPlanetName", "SettingsMusic", "SettingsSounds", "SettingsHelp", "InGameCustomChatButton", "InGameCustomChatSend",
 		"InGameCustomChatCancel", "ChoosePlanetGenerate", "ChoosePlanetSubmit", "CrewBack", "CrewMineLeave", "CrewMineInviteEmail",
 		"CrewMineInviteText", "CrewMineInviteTweet", "CrewMineInviteShare", "CrewChatSend", "CrewMottoSubmit", "ArtifactsBack",
-		"DrawDone", "DrawEraser", "DrawSizerSmall", "DrawSizerLarge", "ColorPickerMenu",
+		"DrawDone", "DrawEraser", "DrawSizerSmall", "DrawSizerLarge", "ColorPickerMenu", "DrawColorPicker",
 	};
 
 	// Where an object hangs when its name does not start with its menu's name (the longest matching prefix wins).
@@ -55,6 +55,8 @@ public static class Scene
 		["InGameCustomChatButton"] = "InGamePresetChat", ["InGameCustomChatSend"] = "InGameCustomChat", ["InGameCustomChatCancel"] = "InGameCustomChat",
 		["InGameCustomChatBox"] = "InGameCustomChat", ["ExcavateCrate"] = "CrateStage", ["TheButtonCollider"] = "ButtonItself",
 		["ButtonItself"] = "ButtonObject", ["Weapon"] = "GunCamera", ["Score"] = "MainMenu", ["Chat"] = "IngameMenu", ["InGame"] = "IngameMenu",
+		["InGameStunText"] = "InGameStunWheel", ["InGameReloadingText"] = "InGameReloadingWheel",
+		["CrewBoardsWeeklyPrizeAmounts"] = "CrewBoardsWeeklyBanner", ["CrewBoardsConquestEnds"] = "CrewBoardsWeeklyBanner",
 	};
 	static readonly string[] ChatLines =
 	{
@@ -227,7 +229,10 @@ public static class Scene
 		{
 			((RectTransform)game.ChatButtons[i].transform).sizeDelta = new Vector2(160, 67);
 			Make("Label", typeof(Text), game.ChatButtons[i].transform, false).GetComponent<Text>().text = ChatLines[i];
+			// The rows beyond the first four open with their chat button.
+			game.ChatButtons[i].gameObject.SetActive(i < 4);
 		}
+		game.InGameCustomChat.SetActive(false);
 		for (int i = 0; i < 6; i++)
 		{
 			Transform root = new GameObject("Artifact" + i).transform;
