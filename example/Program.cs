@@ -112,10 +112,10 @@ public static class Program
 			lines.Add("[" + menu + "]");
 			lines.AddRange(shown.Where(i => i.Key.StartsWith(menu + "/")).Select(i => "  " + i.Key.Substring(menu.Length + 1) + ": " + i.Value));
 			string[] marks = Headless.Roots.Where(r => r.activeSelf).SelectMany(r => r.GetComponentsInChildren<Transform>(false))
-				.Where(t => t.name.EndsWith("Cancel") && !t.GetComponent<Button>() && MenuOf(t) == menu).Select(t => t.name).ToArray();
+				.Where(t => t.name.EndsWith("Cancel") && !t.GetComponent<Button>() && PlaceOf(t) == menu).Select(t => t.name).ToArray();
 			if (marks.Length > 0)
 				lines.Add("  marks: " + string.Join(", ", marks));
-			string[] buttons = Buttons().Where(b => MenuOf(b.transform) == menu).Select(b => b.gameObject.name).Distinct().ToArray();
+			string[] buttons = Buttons().Where(b => PlaceOf(b.transform) == menu).Select(b => b.gameObject.name).Distinct().ToArray();
 			if (buttons.Length > 0)
 				lines.Add("  buttons: " + string.Join(", ", buttons));
 		}
@@ -137,7 +137,7 @@ public static class Program
 		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))
 			foreach (Text text in root.GetComponentsInChildren<Text>(false).Where(t => t.text != "" && t.color.a > 0))
 			{
-				string menu = MenuOf(text.transform) ?? root.name;
+				string menu = PlaceOf(text.transform);
 				shown[menu] = "";
 				string key = menu + "/" + Label(text.transform, menu);
 				for (int repeat = 2; shown.ContainsKey(key); repeat++)
@@ -147,6 +147,8 @@ public static class Program
 		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))
 			foreach (Transform item in root.GetComponentsInChildren<Transform>(false).Where(t => IsMenu(t)))
 				shown[item.name] = "";
+		foreach (Button button in Buttons())
+			shown[PlaceOf(button.transform)] = "";
 		return shown;
 	}
 
@@ -159,6 +161,9 @@ public static class Program
 				return at.name;
 		return null;
 	}
+
+	// The menu an object is shown under, or its root when no menu holds it.
+	static string PlaceOf(Transform item) => MenuOf(item) ?? item.root.name;
 
 	static string Label(Transform item, string menu)
 	{
