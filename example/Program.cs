@@ -107,15 +107,17 @@ public static class Program
 	{
 		List<string> lines = new List<string>();
 		Dictionary<string, string> shown = Snapshot();
+		ILookup<string, string> allMarks = Headless.Roots.Where(r => r.activeSelf).SelectMany(r => r.GetComponentsInChildren<Transform>(false))
+			.Where(t => t.name.EndsWith("Cancel") && !t.GetComponent<Button>()).ToLookup(t => PlaceOf(t), t => t.name);
+		ILookup<string, string> allButtons = Buttons().ToLookup(b => PlaceOf(b.transform), b => b.gameObject.name);
 		foreach (string menu in shown.Keys.Where(k => !k.Contains('/')))
 		{
 			lines.Add("[" + menu + "]");
 			lines.AddRange(shown.Where(i => i.Key.StartsWith(menu + "/")).Select(i => "  " + i.Key.Substring(menu.Length + 1) + ": " + i.Value));
-			string[] marks = Headless.Roots.Where(r => r.activeSelf).SelectMany(r => r.GetComponentsInChildren<Transform>(false))
-				.Where(t => t.name.EndsWith("Cancel") && !t.GetComponent<Button>() && PlaceOf(t) == menu).Select(t => t.name).ToArray();
+			string[] marks = allMarks[menu].ToArray();
 			if (marks.Length > 0)
 				lines.Add("  marks: " + string.Join(", ", marks));
-			string[] buttons = Buttons().Where(b => PlaceOf(b.transform) == menu).Select(b => b.gameObject.name).Distinct().ToArray();
+			string[] buttons = allButtons[menu].Distinct().ToArray();
 			if (buttons.Length > 0)
 				lines.Add("  buttons: " + string.Join(", ", buttons));
 		}
@@ -139,9 +141,9 @@ public static class Program
 			{
 				string menu = PlaceOf(text.transform);
 				shown[menu] = "";
-				string key = menu + "/" + Label(text.transform, menu);
+				string label = menu + "/" + Label(text.transform, menu), key = label;
 				for (int repeat = 2; shown.ContainsKey(key); repeat++)
-					key = menu + "/" + Label(text.transform, menu) + " #" + repeat;
+					key = label + " #" + repeat;
 				shown[key] = text.text.Replace("\n", " | ");
 			}
 		foreach (GameObject root in Headless.Roots.Where(r => r.activeSelf))

@@ -62,9 +62,9 @@ namespace GameServer
 				if (request.HttpMethod == "POST" && request.HasEntityBody && (type == "" || type.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)))
 					using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8)) ParseForm(reader.ReadToEnd(), fields);
 				string endpoint = path.Substring(path.LastIndexOf('/') + 1);
-				string reply = State.Handle(endpoint, fields);
-				Log?.WriteLine(endpoint + " device " + (fields.TryGetValue("DeviceID", out string device) ? device : "-") + ": " + (reply ?? "not found"));
-				byte[] body = Encoding.UTF8.GetBytes(reply ?? "not found");
+				string reply = State.Handle(endpoint, fields), text = reply ?? "not found";
+				Log?.WriteLine(endpoint + " device " + (fields.TryGetValue("DeviceID", out string device) ? device : "-") + ": " + text);
+				byte[] body = Encoding.UTF8.GetBytes(text);
 				HttpListenerResponse response = context.Response;
 				response.StatusCode = reply == null ? 404 : 200;
 				response.ContentType = "text/plain; charset=utf-8";
