@@ -10,9 +10,9 @@ public partial class Game : MonoBehaviour
     public IEnumerator FireAndReload(RaycastHit hit)
     {
         // The hit point is sent as three comma-joined values with two decimals, for example
-        // "1.50,-2.00,0.25". The ':' separators of the message depend on the current culture using
-        // '.' for decimals.
-        string hitPoint = hit.point.x.ToString("F2") + "," + hit.point.y.ToString("F2") + "," + hit.point.z.ToString("F2");
+        // "1.50,-2.00,0.25". The decimals are written with '.' whatever the device's culture, so
+        // the commas only separate the values.
+        string hitPoint = hit.point.x.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "," + hit.point.y.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + "," + hit.point.z.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
         // Layers 20, 21 and 22 map to player slots 0, 1 and 2. A miss or any other layer still
         // sends message 8 with an empty target key, so others see the shot.
         if (null != hit.collider)
@@ -243,7 +243,7 @@ public partial class Game : MonoBehaviour
         // The time counter is cut to whole units for firstPushTime, while message 6 sends the
         // unrounded value.
         firstPushTime = (int)timeCount;
-        SendSMessage("6:" + Menus.MyKey + ":" + timeCount, true);
+        SendSMessage("6:" + Menus.MyKey + ":" + timeCount.ToString(System.Globalization.CultureInfo.InvariantCulture), true);
     }
 
     public IEnumerator FinishGame()

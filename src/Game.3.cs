@@ -704,7 +704,7 @@ public partial class Game : MonoBehaviour
 			string[] array2 = Regex.Split(array[i], "x");
 			// Plan.Colors must already have one slot for each colour in the string.
 			ref Color color = ref Plan.Colors[i];
-			color = new Color(Single.Parse(array2[0]), Single.Parse(array2[1]), Single.Parse(array2[2]));
+			color = new Color(Single.Parse(array2[0], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(array2[1], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(array2[2], System.Globalization.CultureInfo.InvariantCulture));
 		}
 		if (values[2] == "0")
 		{
@@ -730,8 +730,8 @@ public partial class Game : MonoBehaviour
 		{
 			Plan.Clouds = true;
 			string[] array3 = Regex.Split(values[4], ",");
-			Plan.CloudDensity = float.Parse(array3[0]);
-			Plan.CloudTransparency = float.Parse(array3[1]);
+			Plan.CloudDensity = float.Parse(array3[0], System.Globalization.CultureInfo.InvariantCulture);
+			Plan.CloudTransparency = float.Parse(array3[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		if (values[5] == "0")
 		{
@@ -740,7 +740,7 @@ public partial class Game : MonoBehaviour
 		else
 		{
 			Plan.City = true;
-			Plan.CityDensity = float.Parse(values[5]);
+			Plan.CityDensity = float.Parse(values[5], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		Plan.Generate();
 	}

@@ -14,7 +14,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			{
 				text = RuntimeServices.op_Addition(text, ",");
 			}
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.Colors[num].r.ToString("F1"), "x"), Plan.Colors[num].g.ToString("F1")), "x"), Plan.Colors[num].b.ToString("F1")));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.Colors[num].r.ToString("F1", System.Globalization.CultureInfo.InvariantCulture), "x"), Plan.Colors[num].g.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)), "x"), Plan.Colors[num].b.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)));
 			num++;
 		}
 		text = RuntimeServices.op_Addition(text, ",,");
@@ -42,7 +42,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.CloudDensity.ToString(), ","), Plan.CloudTransparency.ToString()));
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.CloudDensity.ToString(System.Globalization.CultureInfo.InvariantCulture), ","), Plan.CloudTransparency.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 		}
 		text = RuntimeServices.op_Addition(text, ",,");
 		if (!Plan.City)
@@ -51,7 +51,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			text = RuntimeServices.op_Addition(text, Plan.CityDensity.ToString("F2"));
+			text = RuntimeServices.op_Addition(text, Plan.CityDensity.ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
 		}
 		return text;
 	}
@@ -68,10 +68,10 @@ public partial class Game : UnityEngine.MonoBehaviour
 			string[] array = lookStr.Split(",".ToCharArray());
 			if (array.Length >= 4)
 			{
-				float x = float.Parse(array[0]);
-				float y = float.Parse(array[1]);
-				float z = float.Parse(array[2]);
-				float w = float.Parse(array[3]);
+				float x = float.Parse(array[0], System.Globalization.CultureInfo.InvariantCulture);
+				float y = float.Parse(array[1], System.Globalization.CultureInfo.InvariantCulture);
+				float z = float.Parse(array[2], System.Globalization.CultureInfo.InvariantCulture);
+				float w = float.Parse(array[3], System.Globalization.CultureInfo.InvariantCulture);
 				result = new UnityEngine.Quaternion(x, y, z, w);
 			}
 			else
@@ -108,7 +108,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			if (UnityEngine.Quaternion.Angle(LastLook, MyLookDirection) > 5 || FirstFrame)
 			{
 				LastLook = MyLookDirection;
-				string lookDir = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(MyLookDirection.x.ToString(), ","), MyLookDirection.y.ToString()), ","), MyLookDirection.z.ToString()), ","), MyLookDirection.w.ToString());
+				string lookDir = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(MyLookDirection.x.ToString(System.Globalization.CultureInfo.InvariantCulture), ","), MyLookDirection.y.ToString(System.Globalization.CultureInfo.InvariantCulture)), ","), MyLookDirection.z.ToString(System.Globalization.CultureInfo.InvariantCulture)), ","), MyLookDirection.w.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				SendSMessage(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("5:", Menus.MyKey), ":"), Menus.NEscapeURL(Menus.PlayerName)), ":"), lookDir), false);
 				if (allFake)
 				{
@@ -214,7 +214,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		{
 			var text5 = array[1];
 			float num4;
-			if (!float.TryParse(array[2], out num4))
+			if (!float.TryParse(array[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num4))
 			{
 				return;
 			}
@@ -260,7 +260,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			float hitX;
 			float hitY;
 			float hitZ;
-			if (text9.Length < 3 || !float.TryParse(text9[0], out hitX) || !float.TryParse(text9[1], out hitY) || !float.TryParse(text9[2], out hitZ))
+			if (text9.Length < 3 || !float.TryParse(text9[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitX) || !float.TryParse(text9[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitY) || !float.TryParse(text9[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitZ))
 			{
 				return;
 			}
@@ -342,7 +342,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			num += amt;
 			Saver.Set("Lives", num);
 			Saver.Save();
-			result = false;
+			result = true;
 		}
 		return result;
 	}
@@ -384,7 +384,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 
 	public virtual System.Collections.IEnumerator GunsFiredRayHit(UnityEngine.RaycastHit BulletHit)
 	{
-		string PointToString = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(BulletHit.point.x.ToString("F2"), ","), BulletHit.point.y.ToString("F2")), ","), BulletHit.point.z.ToString("F2"));
+		string PointToString = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(BulletHit.point.x.ToString("F2", System.Globalization.CultureInfo.InvariantCulture), ","), BulletHit.point.y.ToString("F2", System.Globalization.CultureInfo.InvariantCulture)), ","), BulletHit.point.z.ToString("F2", System.Globalization.CultureInfo.InvariantCulture));
 		if (BulletHit.collider != null)
 		{
 			if (BulletHit.collider.gameObject.layer == 20)

@@ -30,7 +30,7 @@ public partial class Game : MonoBehaviour {
 		firstPushTime = (int)timeCount;
 
 		//Messages
-		SendSMessage("6:" + Menus.MyKey + ":" + timeCount, true);
+		SendSMessage("6:" + Menus.MyKey + ":" + timeCount.ToString(System.Globalization.CultureInfo.InvariantCulture), true);
 	}
 	public virtual void StopPushingButton() {
 		if (Settings.Language == "English" && PressesWithoutDestruct >= 2 && !Saver.GetBoolean("SeenPressAndHoldTutorial")) {
@@ -782,6 +782,8 @@ public partial class Game : MonoBehaviour {
 					CrewMineDescription.text = YourCrew.FoundingDate;
 
 					CrewSetMessageCard(YourCrew.Tag, YourCrew.Name, CrewMineMessage.text, YourCrew.Members.Length + "/" + CrewMembersLimit, CrewMineWeekly.text, CrewMineCareer.text);
+				} else {
+					CrewFormatError("1");
 				}
 			}
 		} else {
@@ -988,6 +990,8 @@ public partial class Game : MonoBehaviour {
 						if (Chec.text.Length >= (39 + (J + 1) * 29 + 1)) {
 							AllMessages[RowIndex, J + 1] = Chec.text.Substring(39 + J * 29 + 1, 39 + (J + 1) * 29 - (39 + J * 29 + 1) + 1);
 						} else {
+							if (Chec.text.Length > 39 + J * 29 + 1)
+								AllMessages[RowIndex, J + 1] = Chec.text.Substring(39 + J * 29 + 1);
 							break;
 						}
 					}
@@ -1009,6 +1013,7 @@ public partial class Game : MonoBehaviour {
 			while (true) {
 				//Display
 				for (I = 0; I < ListedCrews.Count; I++) {
+					Chec = WhichMessage == 0 ? JoinCrewTops[I] : JoinCrewTops2[I];
 					if (AllMessages[I, 0] != null) {
 						Chec.gameObject.SetActive(true);
 
@@ -1185,6 +1190,7 @@ public partial class Game : MonoBehaviour {
 
 			if (string.IsNullOrEmpty(Call.error)) {
 				if (Call.text == "0") {
+					CrewOutMenu.SetActive(true);
 					Menu.Popup(Loc.L("NamesInvalid"));
 				} else {
 					if (ParseYourCrew(Call.text)) {
@@ -1222,8 +1228,11 @@ public partial class Game : MonoBehaviour {
 
 
 		} else {
+			CrewOutMenu.SetActive(true);
 			Menu.Popup(Loc.L("NamesInvalid"));
 		}
+
+		CrewLoadingWheel.SetActive(false);
 
 		if (!finishedSuccess) {
 			IngameCrewSetupRename.interactable = true;

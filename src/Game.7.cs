@@ -252,11 +252,13 @@ public partial class Game : MonoBehaviour
 
         if (string.IsNullOrEmpty(Call.error))
         {
-            // An empty reply replaces the message list, but the player list keeps its old entries.
-            // Display then runs off the player count and indexes messages by the same index, so
-            // both lists have to stay the same length.
+            // An empty reply replaces both lists. Display runs off the player count and indexes
+            // messages by the same index, so both lists have to stay the same length.
             if (Call.text.Length == 0)
+            {
+                CrewChatPlayers = new List<string>();
                 CrewChatMessages = new List<string>();
+            }
             CrewShowMessages(Call.text);
         }
         else
@@ -635,12 +637,16 @@ public partial class Game : MonoBehaviour
         Form.AddField("CrewMotto", CrewMotto);
         Form.AddField("scra", scra);
 
-        // Privacy is set locally before the request returns. The motto is only updated after it,
-        // whatever the outcome of the call.
-        YourCrew.IsPrivate = CrewMottoPrivacy.isOn;
+        // Privacy and the motto are set locally only once the server has taken them.
         WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewMottoP.php", Form);
         yield return Call;
         CrewMottoMenu.SetActive(false);
+        if (!string.IsNullOrEmpty(Call.error))
+        {
+            CrewConnectionError();
+            yield break;
+        }
+        YourCrew.IsPrivate = CrewMottoPrivacy.isOn;
         YourCrew.Motto = CrewMottoSubmitBox.text;
 
         CrewMineShowMotto();

@@ -291,6 +291,7 @@ public class NDraw : MonoBehaviour
 		}
 		else if (name == "DrawColorPicker")
 		{
+			curColorChooser = 0;
 			ColorMenu.SetActive(true);
 		}
 		else if (Menu.Begins("DrawColor") && name != "DrawColorPicker")
@@ -347,7 +348,7 @@ public class NDraw : MonoBehaviour
 			// Row 0 is a grey ramp. The other rows each take one hue, with saturation rising and
 			// value falling across the columns, clamped to 0..1 for HSV.
 			float hue = (row - 1) * 1f / (ColorGridSize - 1);
-			float saturation = Mathf.Lerp(0.15f, 2f, column * 1f / ColorGridSize);
+			float saturation = Mathf.Clamp(Mathf.Lerp(0.15f, 2f, column * 1f / ColorGridSize), 0, 1);
 			float value = Mathf.Clamp(Mathf.Lerp(2f, 0, column * 1f / ColorGridSize), 0, 1);
 			if (row == 0)
 			{
@@ -395,7 +396,11 @@ public class NDraw : MonoBehaviour
 	private void ColorLoad (  )
 	{
 		// The palette is static and built once from the first instance's picker images. Later
-		// Initialize calls keep it, even if ColorGridSize differs.
+		// Initialize calls keep it, even if ColorGridSize differs. Each instance gets its drawing.
+		if (curDraw == null)
+		{
+			curDraw = new int[kPixelsPerSide * kPixelsPerSide];
+		}
 		if (kColors != null)
 		{
 			return;
@@ -405,10 +410,6 @@ public class NDraw : MonoBehaviour
 		{
 			Image image = ColorHolder.transform.GetChild(i).gameObject.GetComponent<Image>();
 			kColors[i] = image.color;
-		}
-		if (curDraw == null)
-		{
-			curDraw = new int[kPixelsPerSide * kPixelsPerSide];
 		}
 	}
 
@@ -726,6 +727,7 @@ public class NDraw : MonoBehaviour
 	public virtual void UpdatedDrawing (  )
 	{
 		curTex.Apply();
+		Destroy(DrawSpace.sprite);
 		DrawSpace.sprite = Sprite.Create(curTex, new Rect(0, 0, kPixelsPerSide, kPixelsPerSide), new Vector2(0.5f, 0.5f), (float)kPixelsPerSide);
 		UpdatePreview();
 	}

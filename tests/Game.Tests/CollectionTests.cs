@@ -58,6 +58,7 @@ public class CollectionTests : GameTest
 	{
 		Launch();
 		NDraw draw = Host.GetComponent<NDraw>();
+		Assert.All(NDraw.kColors, c => Assert.True(c.r >= 0 && c.g >= 0 && c.b >= 0));
 		Press("MainCharacter");
 		Press("CharacterBadge");
 		Assert.True(Shown("DrawMenu"));

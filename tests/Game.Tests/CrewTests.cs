@@ -117,6 +117,21 @@ public class CrewTests : GameTest
 		Wait(0.5f);
 		Assert.Equal("[Cpt] Zorg - \"Onward\"", Text("CrewMineMessage"));
 		Assert.Equal("", Server.State.Handle("CrewUnfilled.php", null));
+		// A motto the server never got stays unchanged.
+		string server = System.Environment.GetEnvironmentVariable("GAME_SERVER");
+		System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + FreePort());
+		Press("CrewMineMotto");
+		Type("CrewMottoSubmitBox", "Backward");
+		Press("CrewMottoSubmit");
+		Wait(0.5f);
+		Assert.Equal("Error. Please try again later.", Popup());
+		Assert.Equal("[Cpt] Zorg - \"Onward\"", Text("CrewMineMessage"));
+		System.Environment.SetEnvironmentVariable("GAME_SERVER", server);
+		Dismiss();
+		Press("CrewBack");
+		Wait(5);
+		Press("MainCrew");
+		Wait(0.5f);
 
 		foreach (string invite in new[] { "CrewMineInviteEmail", "CrewMineInviteText", "CrewMineInviteTweet", "CrewMineInviteShare" })
 			Press(invite);

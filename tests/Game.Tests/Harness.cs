@@ -25,6 +25,7 @@ public abstract class GameTest : IDisposable
 	protected string PlayerName = "Zorg";
 	readonly System.Collections.Generic.Dictionary<string, string> DevicePrefs = new System.Collections.Generic.Dictionary<string, string>();
 	protected GameObject Host;
+	readonly System.Globalization.CultureInfo Culture = System.Globalization.CultureInfo.CurrentCulture;
 
 	protected GameTest()
 	{
@@ -164,6 +165,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		Server.Dispose();
+		System.Globalization.CultureInfo.CurrentCulture = Culture;
 		foreach (string file in DevicePrefs.Values.Append(Prefs))
 			File.Delete(file);
 		Assert.Empty(Headless.Errors);

@@ -104,18 +104,21 @@ public class MatchTests : GameTest
 	[Fact]
 	public void TheStunGunStunsTheOpponentInSightReloadsAndAPeersShotStunsYou()
 	{
+		// A device that writes decimals with a comma still sends them with a point.
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		Launch(setup: () => PlayerPrefs.SetInt("CurrentGun", 2));
 		Fly();
 		// Swipe the view toward the seat of the first opponent.
 		Touch(1000, 400, TouchPhase.Began);
 		Touch(750, 142, TouchPhase.Moved);
+		Assert.Matches(@"^5:[^:]+:[^:]+:[-.\dE]+,[-.\dE]+,[-.\dE]+,[-.\dE]+$", GameCenterPlugin.Sent.Last(m => m.StartsWith("5:")));
 		Press("InGameTool");
 		Assert.Contains("7:" + Menus.MyKey + ":True", GameCenterPlugin.Sent);
 		Wait(1);
 		Assert.True(Shown("GunsMenu"));
 		Touch(667, 400, TouchPhase.Began);
 		string opponent = Menus.OnlinePlayers[1].Name;
-		Assert.Contains(GameCenterPlugin.Sent, m => m.StartsWith("8:" + Menus.MyKey + ":aaa:"));
+		Assert.Matches(@"^-?\d+\.\d\d,-?\d+\.\d\d,-?\d+\.\d\d$", GameCenterPlugin.Sent.Single(m => m.StartsWith("8:" + Menus.MyKey + ":aaa:")).Split(':')[3]);
 		Assert.EndsWith(">You</color> stunned <color=#4fc3f7>" + opponent + "</color>", Text("ChatText"));
 		Wait(1);
 		Assert.True(Shown("InGameReloadingWheel"));

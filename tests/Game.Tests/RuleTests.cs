@@ -119,6 +119,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void PlanetStringsRoundTripThroughCreatePlanet()
 	{
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		Launch();
 		Game.CreatePlanet("77,,0.1x0.4x0.6,0.4x0.1x1.0,1.0x0.5x0.3,,1,,0,,0.3,0.6,,0.95", Game.DestinationPlanet);
 		Assert.Equal("77,,0.1x0.4x0.6,0.4x0.1x1.0,1.0x0.5x0.3,,1,,0,,0.3,0.6,,0.95", Game.PlanetToString(Game.DestinationPlanet));
