@@ -66,7 +66,7 @@ public partial class Game : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("DeviceID", deviceId);
         form.AddField("Mode", recordType);
-        WWW www = new WWW("http://evbebex.example/System/" + App.SystemName + "/Records.php", form);
+        WWW www = new WWW("https://evbebex.example/System/" + App.SystemName + "/Records.php", form);
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
@@ -166,7 +166,7 @@ public partial class Game : MonoBehaviour
         string deviceId = Settings.DeviceID;
         WWWForm form = new WWWForm();
         form.AddField("DeviceID", deviceId);
-        WWW www = new WWW("http://evbebex.example/System/" + App.SystemName + "/Logs.php", form);
+        WWW www = new WWW("https://evbebex.example/System/" + App.SystemName + "/Logs.php", form);
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {

@@ -685,7 +685,7 @@ public partial class Game : MonoBehaviour
 				self.CrewInMenu.SetActive(false);
 				form = new WWWForm();
 				form.AddField("DeviceID", Settings.DeviceID);
-				request = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://game-server.example/System/", App.SystemName), "/CrewCheck.php"), form);
+				request = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://game-server.example/System/", App.SystemName), "/CrewCheck.php"), form);
 				return Yield(2, request);
 			}
 		}
@@ -755,7 +755,7 @@ public partial class Game : MonoBehaviour
 						YieldDefault(1);
 						return false;
 				}
-				request = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://game-server.example/System/", App.SystemName), "/CrewUnfilled.php"));
+				request = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://game-server.example/System/", App.SystemName), "/CrewUnfilled.php"));
 				return Yield(2, request);
 			}
 		}
@@ -830,7 +830,7 @@ public partial class Game : MonoBehaviour
 				inviteCode = self.CrewSearchInput.text;
 				form = new WWWForm();
 				form.AddField("InviteCode", inviteCode);
-				request = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://game-server.example/System/", App.SystemName), "/CrewSearch.php"), form);
+				request = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("https://game-server.example/System/", App.SystemName), "/CrewSearch.php"), form);
 				return Yield(2, request);
 			}
 		}

@@ -195,7 +195,7 @@ public partial class Game : MonoBehaviour
                         form.AddField("CivName", "asdf");
                         form.AddField("CrewID", crewId);
                         form.AddField("InviteCode", inviteCode);
-                        request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/CrewJoin.php", form);
+                        request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/CrewJoin.php", form);
                         return Yield(2, request);
                 }
                 if (string.IsNullOrEmpty(request.error))
@@ -282,7 +282,7 @@ public partial class Game : MonoBehaviour
                         form.AddField("CrewIcon", game.CrewCreateIconIndex.ToString());
                         form.AddField("CrewMotto", Menus.NEscapeURL(game.CrewCreateMotto.text));
                         form.AddField("CrewPrivacy", privacy.ToString());
-                        request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/CrewCreate.php", form);
+                        request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/CrewCreate.php", form);
                         return Yield(2, request);
                 }
                 if (string.IsNullOrEmpty(request.error))
@@ -344,7 +344,7 @@ public partial class Game : MonoBehaviour
                         form.AddField("DeviceID", Settings.DeviceID);
                         signature = Menus.Hash(Settings.DeviceID + "LEAVE_SALT_PLACEHOLDER");
                         form.AddField("scra", signature);
-                        request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/CrewLeave.php", form);
+                        request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/CrewLeave.php", form);
                         return Yield(2, request);
                 }
                 if (string.IsNullOrEmpty(request.error))
@@ -420,7 +420,7 @@ public partial class Game : MonoBehaviour
                         form.AddField("KickNum", game.YourCrew.Members[index].ID);
                         signature = Menus.Hash(Menus.Hash(Settings.DeviceID + "KICK_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "KICK_SALT_PLACEHOLDER_2" + Menus.Hash("KICK_SALT_PLACEHOLDER_3" + (game.YourCrew.Members[index].ID + 3002)));
                         form.AddField("scra", signature);
-                        request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/CrewKick.php", form);
+                        request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/CrewKick.php", form);
                         return Yield(2, request);
                 }
                 if (string.IsNullOrEmpty(request.error))
@@ -540,7 +540,7 @@ public partial class Game : MonoBehaviour
                             form.AddField("LastMID", game.CrewChatLastMessageID.ToString());
                             signature = Menus.Hash(Menus.Hash(Settings.DeviceID + "CHAT_READ_SALT_PLACEHOLDER_1") + "CHAT_READ_SALT_PLACEHOLDER_2" + Saver.GetInt("CrewID"));
                             form.AddField("scra", signature);
-                            request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/GetMessages.php", form);
+                            request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/GetMessages.php", form);
                             return Yield(2, request);
                         }
                         game.StartCoroutine("ChatRefresh");
@@ -642,7 +642,7 @@ public partial class Game : MonoBehaviour
                         form.AddField("LastMID", game.CrewChatLastMessageID.ToString());
                         signature = Menus.Hash(Menus.Hash(Settings.DeviceID + "CHAT_SEND_SALT_PLACEHOLDER_1" + Menus.NEscapeURL(Menus.PlayerName)) + "CHAT_SEND_SALT_PLACEHOLDER_2" + Menus.Hash(Saver.Get("Secret") + "CHAT_SEND_SALT_PLACEHOLDER_3" + Menus.NEscapeURL(game.CrewChatInput.text) + "CHAT_SEND_SALT_PLACEHOLDER_4" + Saver.GetInt("CrewID")));
                         form.AddField("scra", signature);
-                        request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/SendMessage.php", form);
+                        request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/SendMessage.php", form);
                         return Yield(2, request);
                 }
                 if (string.IsNullOrEmpty(request.error))
@@ -757,7 +757,7 @@ public partial class Game : MonoBehaviour
                         form = new UnityEngine.WWWForm();
                         form.AddField("DeviceID", Settings.DeviceID);
                         form.AddField("IsCareer", board);
-                        request = new UnityEngine.WWW("http://game-server.example/System/" + App.SystemName + "/CrewBoards.php", form);
+                        request = new UnityEngine.WWW("https://game-server.example/System/" + App.SystemName + "/CrewBoards.php", form);
                         return Yield(2, request);
                 }
                 if (string.IsNullOrEmpty(request.error))

@@ -82,7 +82,7 @@ public partial class Game : MonoBehaviour
 		Form.AddField( "GCStat", TheNum.ToString() );
 		// The request is started here but its result is never read, so nothing in this method
 		// waits on it or reacts to a failure.
-		WWW Download = new WWW( "http://evbebex.example/System/" + App.SystemName + "/GCStat.php", Form );
+		WWW Download = new WWW( "https://evbebex.example/System/" + App.SystemName + "/GCStat.php", Form );
 	}
 
 	public virtual void BeginGame( int Mode )
@@ -208,7 +208,7 @@ public partial class Game : MonoBehaviour
 				// The name is stored together with the DeviceID before the server request. The server
 				// is asked about the name itself, and an allowed name becomes the player name.
 				Saver.Set( "GameCenterName", TheString + "," + Settings.DeviceID );
-				TextAsset Response = Download.Text( "http://evbebex.example/System/" + App.SystemName + "/NameCheck.php?Mode=AllowName&DeviceID=" + Settings.DeviceID + "&Name=" + Menus.NEscapeURL( TheString ), null, null );
+				TextAsset Response = Download.Text( "https://evbebex.example/System/" + App.SystemName + "/NameCheck.php?Mode=AllowName&DeviceID=" + Settings.DeviceID + "&Name=" + Menus.NEscapeURL( TheString ), null, null );
 				if ( Response.text.Contains( "Allow_Name" ) )
 				{
 					Menu.NeedGCWindow--;

@@ -444,7 +444,7 @@ public partial class Game : MonoBehaviour {
 
 		WWWForm form = new WWWForm();
 		form.AddField("DeviceID", userID);
-		WWW Call = new WWW("http://evbebex.com/System/" + App.SystemName + "/grg.php", form);
+		WWW Call = new WWW("https://evbebex.com/System/" + App.SystemName + "/grg.php", form);
 
 		yield return Call;
 	}
@@ -751,7 +751,7 @@ public partial class Game : MonoBehaviour {
 
 		form.AddField("DeviceID", UserID);
 
-		WWW Call = new WWW("http://evbebex.com/System/" + App.SystemName + "/CheckCrew.php", form);
+		WWW Call = new WWW("https://evbebex.com/System/" + App.SystemName + "/CheckCrew.php", form);
 
 		yield return Call;
 
@@ -831,7 +831,7 @@ public partial class Game : MonoBehaviour {
 		}
 	}
 	public virtual IEnumerator CrewUnfilled() {
-		WWW Call = new WWW("http://evbebex.com/System/" + App.SystemName + "/CrewUnfilled.php");
+		WWW Call = new WWW("https://evbebex.com/System/" + App.SystemName + "/CrewUnfilled.php");
 
 		yield return Call;
 
@@ -870,7 +870,7 @@ public partial class Game : MonoBehaviour {
 
 		Form.AddField("InviteCode", InviteCode);
 
-		WWW Call = new WWW("http://evbebex.com/System/" + App.SystemName + "/CrewSearch.php", Form);
+		WWW Call = new WWW("https://evbebex.com/System/" + App.SystemName + "/CrewSearch.php", Form);
 
 		yield return Call;
 
@@ -1123,7 +1123,7 @@ public partial class Game : MonoBehaviour {
 
 		form.AddField("DeviceID", UserID);
 
-		WWW Call = new WWW("http://evbebex.com/System/" + App.SystemName + "/JoinCrew.php", form);
+		WWW Call = new WWW("https://evbebex.com/System/" + App.SystemName + "/JoinCrew.php", form);
 
 		yield return Call;
 
@@ -1184,7 +1184,7 @@ public partial class Game : MonoBehaviour {
 
 			form.AddField("DeviceID", UserID);
 
-			WWW Call = new WWW("http://evbebex.com/System/" + App.SystemName + "/CrewCreate.php", form);
+			WWW Call = new WWW("https://evbebex.com/System/" + App.SystemName + "/CrewCreate.php", form);
 
 			yield return Call;
 

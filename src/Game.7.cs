@@ -15,7 +15,7 @@ public partial class Game : MonoBehaviour
         Form.AddField("DeviceID", Settings.DeviceID);
         string scra = Menus.Hash(Settings.DeviceID + "LEAVE_SALT_PLACEHOLDER");
         Form.AddField("scra", scra);
-        WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewLeave.php", Form);
+        WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewLeave.php", Form);
         yield return Call;
         // On success all local team state is cleared and saved before the team is checked again.
         if (string.IsNullOrEmpty(Call.error))
@@ -62,7 +62,7 @@ public partial class Game : MonoBehaviour
         // server has to hash the same sum, not the raw ID.
         string scra = Menus.Hash(Menus.Hash(Settings.DeviceID + "KICK_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "KICK_SALT_PLACEHOLDER_2" + Menus.Hash("KICK_SALT_PLACEHOLDER_3" + (YourCrew.Members[Index].ID + 3002)));
         Form.AddField("scra", scra);
-        WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewKick.php", Form);
+        WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewKick.php", Form);
         yield return Call;
         if (string.IsNullOrEmpty(Call.error))
         {
@@ -247,7 +247,7 @@ public partial class Game : MonoBehaviour
         Form.AddField("ChatLine", CrewChatLastMessageID);
         string scra = Menus.Hash(Menus.Hash(Settings.DeviceID + "CHAT_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "CHAT_SALT_PLACEHOLDER_2" + CrewChatLastMessageID);
         Form.AddField("scra", scra);
-        WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewChat.php", Form);
+        WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewChat.php", Form);
         yield return Call;
 
         if (string.IsNullOrEmpty(Call.error))
@@ -287,7 +287,7 @@ public partial class Game : MonoBehaviour
         Form.AddField("ChatText", CrewChatInput.text);
         string scra = Menus.Hash(Menus.Hash(Menus.Hash(Settings.DeviceID + "SEND_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "SEND_SALT_PLACEHOLDER_2" + CrewChatInput.text));
         Form.AddField("scra", scra);
-        WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewChat2.php", Form);
+        WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewChat2.php", Form);
 
         yield return Call;
         LastCrewChatUpdate = 9999;
@@ -379,7 +379,7 @@ public partial class Game : MonoBehaviour
         Form.AddField("List", BoardToShow);
         string scra = Menus.Hash(Menus.Hash(Settings.DeviceID + "BOARDS_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "BOARDS_SALT_PLACEHOLDER_2" + BoardToShow);
         Form.AddField("scra", scra);
-        WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewBoards.php", Form);
+        WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewBoards.php", Form);
         yield return Call;
         CrewLoadingWheel.SetActive(false);
         CrewInMenu.SetActive(true);
@@ -638,7 +638,7 @@ public partial class Game : MonoBehaviour
         Form.AddField("scra", scra);
 
         // Privacy and the motto are set locally only once the server has taken them.
-        WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewMottoP.php", Form);
+        WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewMottoP.php", Form);
         yield return Call;
         CrewMottoMenu.SetActive(false);
         if (!string.IsNullOrEmpty(Call.error))

@@ -692,7 +692,7 @@ public partial class Game : MonoBehaviour
         string deviceID = Settings.DeviceID;
         WWWForm form = new WWWForm();
         form.AddField("DeviceID", deviceID);
-        WWW w = new WWW("http://studio.example/System/" + App.SystemName + "/checkStats.php", form);
+        WWW w = new WWW("https://studio.example/System/" + App.SystemName + "/checkStats.php", form);
         yield return w;
         // On a request error nothing is restored and firstLoadDone stays as it was.
         if (string.IsNullOrEmpty(w.error))

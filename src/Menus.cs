@@ -771,7 +771,7 @@ public class Menus : MonoBehaviour
 
 	IEnumerator PostCrewAdvance(WWWForm Form)
 	{
-		WWW Call = new WWW("http://game-server.example/System/" + App.SystemName + "/CrewAdvance.php", Form);
+		WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewAdvance.php", Form);
 		yield return Call;
 		if (!string.IsNullOrEmpty(Call.error))
 		{
