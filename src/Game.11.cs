@@ -8,9 +8,9 @@ using Boo.Lang.Runtime;
 
 public partial class Game : MonoBehaviour
 {
-	internal sealed partial class bs : Boo.Lang.GenericGenerator<YieldInstruction>
+	internal sealed partial class DestructGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
 	{
-		internal sealed partial class bt : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator
+		internal sealed partial class DestructEnumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator
 		{
 			public override bool MoveNext()
 			{
@@ -21,192 +21,192 @@ public partial class Game : MonoBehaviour
 					case 2:
 						return FaceButton();
 					case 3:
-						sc += Time.deltaTime * 1.5f;
+						timer += Time.deltaTime * 1.5f;
 						return ZoomToButton();
 					case 4:
-						sc += Time.deltaTime * 4f;
+						timer += Time.deltaTime * 4f;
 						return PushButtonDown();
 					case 5:
-						sc += Time.deltaTime * 3f;
+						timer += Time.deltaTime * 3f;
 						return ReleaseButton();
 					case 6:
-						sc += Time.deltaTime * 3f;
+						timer += Time.deltaTime * 3f;
 						return HoldOnButton();
 					case 7:
-						sc += Time.deltaTime * 5f;
+						timer += Time.deltaTime * 5f;
 						return TurnToMonkey();
 					case 8:
 						return StartSelfDestruct();
 					case 9:
-						sc += Time.deltaTime * 0.3f;
+						timer += Time.deltaTime * 0.3f;
 						return SelfDestruct();
 				}
-				sy.StopCoroutine("StartCountdown");
-				sy.StopPushingButton();
+				self.StopCoroutine("StartCountdown");
+				self.StopPushingButton();
 				Guns.AllowFireReload = false;
-				sy.traveling = false;
+				self.traveling = false;
 				Menus.GameEnded = true;
-				sy.touchingChat = false;
-				sy.ResetChatButtons();
-				sy.StartCoroutine_Auto(sy.DetuneBattleMusic());
-				return Yield(2, sy.StartCoroutine_Auto(Game.Menu.Fade(0.5f, 1f)));
+				self.touchingChat = false;
+				self.ResetChatButtons();
+				self.StartCoroutine_Auto(self.DetuneBattleMusic());
+				return Yield(2, self.StartCoroutine_Auto(Game.Menu.Fade(0.5f, 1f)));
 			}
 
 			private bool FaceButton()
 			{
-				for (sa = 0; sa < sy.MonkeyNames.Length; sa++)
+				for (index = 0; index < self.MonkeyNames.Length; index++)
 				{
-					sn = 1;
-					so = sy.MonkeyNames[sa].color;
-					so.a = sn;
-					sy.MonkeyNames[sa].color = so;
-					sy.MonkeyNames[sa].gameObject.SetActive(true);
+					alpha = 1;
+					color = self.MonkeyNames[index].color;
+					color.a = alpha;
+					self.MonkeyNames[index].color = color;
+					self.MonkeyNames[index].gameObject.SetActive(true);
 				}
-				sy.VignetteMenu.SetActive(true);
-				sy.StartCoroutine_Auto(Game.Menu.Fade(0f, 2f));
-				sb = sy.GetComponent<Camera>();
-				sy.SpaceMonkeys[Menus.YourIndex].Model.SetActive(true);
-				sy.GunsMenu.SetActive(false);
-				sy.IngameMenu.SetActive(false);
+				self.VignetteMenu.SetActive(true);
+				self.StartCoroutine_Auto(Game.Menu.Fade(0f, 2f));
+				camera = self.GetComponent<Camera>();
+				self.SpaceMonkeys[Menus.YourIndex].Model.SetActive(true);
+				self.GunsMenu.SetActive(false);
+				self.IngameMenu.SetActive(false);
 				Guns.Unequip();
-				sy.transform.position = sy.ButtonItself.transform.position + new Vector3(0, 0.16f, 0);
-				sy.transform.LookAt(new Vector3(sy.SpaceMonkeys[sx].Model.transform.position.x, sy.transform.position.y, sy.SpaceMonkeys[sx].Model.transform.position.z));
-				sp = sy.transform.eulerAngles.y;
-				sq = sy.ButtonObject.transform.eulerAngles;
-				sq.y = sp;
-				sy.ButtonObject.transform.eulerAngles = sq;
-				sy.transform.Translate(new Vector3(0, 0, -1));
-				sr = sy.ButtonItself.transform.position.y + 0.16f;
-				ss = sy.transform.localPosition;
-				ss.y = sr;
-				sy.transform.localPosition = ss;
-				sy.transform.LookAt(sy.ButtonItself.transform.position - new Vector3(0, 0.25f, 0));
-				sc = 0;
+				self.transform.position = self.ButtonItself.transform.position + new Vector3(0, 0.16f, 0);
+				self.transform.LookAt(new Vector3(self.SpaceMonkeys[playerIndex].Model.transform.position.x, self.transform.position.y, self.SpaceMonkeys[playerIndex].Model.transform.position.z));
+				yaw = self.transform.eulerAngles.y;
+				buttonAngles = self.ButtonObject.transform.eulerAngles;
+				buttonAngles.y = yaw;
+				self.ButtonObject.transform.eulerAngles = buttonAngles;
+				self.transform.Translate(new Vector3(0, 0, -1));
+				cameraHeight = self.ButtonItself.transform.position.y + 0.16f;
+				cameraPosition = self.transform.localPosition;
+				cameraPosition.y = cameraHeight;
+				self.transform.localPosition = cameraPosition;
+				self.transform.LookAt(self.ButtonItself.transform.position - new Vector3(0, 0.25f, 0));
+				timer = 0;
 				return ZoomToButton();
 			}
 
 			private bool ZoomToButton()
 			{
-				if (sc < 1f)
+				if (timer < 1f)
 				{
-					sb.fieldOfView = Mathf.Lerp(65f, 60f, sc);
+					camera.fieldOfView = Mathf.Lerp(65f, 60f, timer);
 					return YieldDefault(3);
 				}
-				sd = false;
-				se = sy.ButtonItself.localPosition.y;
-				sc = 0;
+				playedSwitch = false;
+				buttonY = self.ButtonItself.localPosition.y;
+				timer = 0;
 				return PushButtonDown();
 			}
 
 			private bool PushButtonDown()
 			{
-				if (sc < 1f)
+				if (timer < 1f)
 				{
-					if (!sd && sc >= 0.3f)
+					if (!playedSwitch && timer >= 0.3f)
 					{
-						sd = true;
-						Menus.PlaySound(sy.SwitchSource);
+						playedSwitch = true;
+						Menus.PlaySound(self.SwitchSource);
 					}
-					sb.fieldOfView = Mathf.Lerp(60f, 58f, sc);
-					st = Mathf.Lerp(se, se - 0.33f, sc);
-					su = sy.ButtonItself.localPosition;
-					su.y = st;
-					sy.ButtonItself.localPosition = su;
+					camera.fieldOfView = Mathf.Lerp(60f, 58f, timer);
+					pushY = Mathf.Lerp(buttonY, buttonY - 0.33f, timer);
+					pushPosition = self.ButtonItself.localPosition;
+					pushPosition.y = pushY;
+					self.ButtonItself.localPosition = pushPosition;
 					return YieldDefault(4);
 				}
-				sc = 0;
+				timer = 0;
 				return ReleaseButton();
 			}
 
 			private bool ReleaseButton()
 			{
-				if (sc < 1f)
+				if (timer < 1f)
 				{
-					sb.fieldOfView = Mathf.Lerp(58f, 56f, sc);
-					sv = Mathf.Lerp(se - 0.33f, se, sc);
-					sw = sy.ButtonItself.localPosition;
-					sw.y = sv;
-					sy.ButtonItself.localPosition = sw;
+					camera.fieldOfView = Mathf.Lerp(58f, 56f, timer);
+					releaseY = Mathf.Lerp(buttonY - 0.33f, buttonY, timer);
+					releasePosition = self.ButtonItself.localPosition;
+					releasePosition.y = releaseY;
+					self.ButtonItself.localPosition = releasePosition;
 					return YieldDefault(5);
 				}
-				sc = 0;
+				timer = 0;
 				return HoldOnButton();
 			}
 
 			private bool HoldOnButton()
 			{
-				if (sc < 1f)
+				if (timer < 1f)
 				{
-					sb.fieldOfView = Mathf.Lerp(56f, 54f, sc);
+					camera.fieldOfView = Mathf.Lerp(56f, 54f, timer);
 					return YieldDefault(6);
 				}
-				sf = sy.transform.rotation;
-				sy.transform.LookAt(sy.SpaceMonkeys[sx].Head.position + new Vector3(0, 0.3f, 0));
-				sg = sy.transform.rotation;
-				sy.transform.rotation = sf;
-				sc = 0;
+				fromRotation = self.transform.rotation;
+				self.transform.LookAt(self.SpaceMonkeys[playerIndex].Head.position + new Vector3(0, 0.3f, 0));
+				toRotation = self.transform.rotation;
+				self.transform.rotation = fromRotation;
+				timer = 0;
 				return TurnToMonkey();
 			}
 
 			private bool TurnToMonkey()
 			{
-				if (sc < 1f)
+				if (timer < 1f)
 				{
-					sb.fieldOfView = Mathf.Lerp(54f, 60f, sc);
-					sy.transform.rotation = Quaternion.Lerp(sy.transform.rotation, sg, sc * 1.3f);
+					camera.fieldOfView = Mathf.Lerp(54f, 60f, timer);
+					self.transform.rotation = Quaternion.Lerp(self.transform.rotation, toRotation, timer * 1.3f);
 					return YieldDefault(7);
 				}
-				Menus.PlaySound(sy.BingSource);
+				Menus.PlaySound(self.BingSource);
 				return Yield(8, new WaitForSeconds(0.6f));
 			}
 
 			private bool StartSelfDestruct()
 			{
-				sy.StartCoroutine_Auto(Game.Menu.FadeColor(0.5f, Color.red, 0.15f));
-				Menus.PlaySound(sy.EarthquakeSource);
-				sh = sy.transform.position;
-				si = 0;
-				sj = false;
-				sk = default(Vector2);
-				sl = sy.transform.eulerAngles;
-				sc = 0;
+				self.StartCoroutine_Auto(Game.Menu.FadeColor(0.5f, Color.red, 0.15f));
+				Menus.PlaySound(self.EarthquakeSource);
+				fromPosition = self.transform.position;
+				flashTimer = 0;
+				playedExplosion = false;
+				shakePhase = default(Vector2);
+				fromAngles = self.transform.eulerAngles;
+				timer = 0;
 				return SelfDestruct();
 			}
 
 			private bool SelfDestruct()
 			{
-				if (sc < 1f)
+				if (timer < 1f)
 				{
-					si += Time.deltaTime;
-					if (!(si < 0.07f))
+					flashTimer += Time.deltaTime;
+					if (!(flashTimer < 0.07f))
 					{
-						si = 0;
+						flashTimer = 0;
 					}
-					if (!(sc < 0.5f) && !sj)
+					if (!(timer < 0.5f) && !playedExplosion)
 					{
-						Menus.PlaySound(sy.ExplosionSource);
-						sj = true;
+						Menus.PlaySound(self.ExplosionSource);
+						playedExplosion = true;
 					}
-					for (sa = 0; sa < sy.MonkeyLights.Length; sa++)
+					for (index = 0; index < self.MonkeyLights.Length; index++)
 					{
-						sy.MonkeyLights[sa].color = Color.Lerp(sy.MonkeyLightsDefaultColor, Color.red, Mathf.Abs(Mathf.Sin(sc * 20)));
+						self.MonkeyLights[index].color = Color.Lerp(self.MonkeyLightsDefaultColor, Color.red, Mathf.Abs(Mathf.Sin(timer * 20)));
 					}
-					sy.transform.position = Vector3.Lerp(sh, sy.SpaceMonkeys[sx].Head.position + new Vector3(0, 0.3f, 0), sc * 0.6f);
-					sk.x = sk.x + 1.2f * Time.deltaTime * 50f * sc;
-					sk.y = sk.y + 0.8f * Time.deltaTime * 50f * sc;
-					sm = new Vector2(Mathf.Sin(sk.x) * 0.5f * sc, Mathf.Sin(sk.y) * 1f) * 5f * sc;
-					sy.transform.eulerAngles = sl + new Vector3(sm.x, sm.y, 0);
-					sb.fieldOfView = Mathf.Lerp(60f, 90f, sc);
+					self.transform.position = Vector3.Lerp(fromPosition, self.SpaceMonkeys[playerIndex].Head.position + new Vector3(0, 0.3f, 0), timer * 0.6f);
+					shakePhase.x = shakePhase.x + 1.2f * Time.deltaTime * 50f * timer;
+					shakePhase.y = shakePhase.y + 0.8f * Time.deltaTime * 50f * timer;
+					shake = new Vector2(Mathf.Sin(shakePhase.x) * 0.5f * timer, Mathf.Sin(shakePhase.y) * 1f) * 5f * timer;
+					self.transform.eulerAngles = fromAngles + new Vector3(shake.x, shake.y, 0);
+					camera.fieldOfView = Mathf.Lerp(60f, 90f, timer);
 					return YieldDefault(9);
 				}
-				sy.EarthquakeSource.Stop();
+				self.EarthquakeSource.Stop();
 				if (!Menus.MuteMusic)
 				{
-					sy.BattleMusic.clip = sy.DestructSong;
-					sy.BattleMusic.Play();
-					sy.BattleMusic.pitch = 1f;
+					self.BattleMusic.clip = self.DestructSong;
+					self.BattleMusic.Play();
+					self.BattleMusic.pitch = 1f;
 				}
-				sy.StartCoroutine_Auto(sy.GameOver(sx));
+				self.StartCoroutine_Auto(self.GameOver(playerIndex));
 				YieldDefault(1);
 				return false;
 			}
@@ -214,13 +214,13 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class bu : Boo.Lang.GenericGenerator<WaitForSeconds>
+	internal sealed class GameOverGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
 		internal int pusherIndex;
 
 		internal Game self;
 
-		public bu(int PusherIndex, Game self_)
+		public GameOverGenerator(int PusherIndex, Game self_)
 		{
 			pusherIndex = PusherIndex;
 			self = self_;
@@ -228,11 +228,11 @@ public partial class Game : MonoBehaviour
 
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new bv(pusherIndex, self);
+			return new GameOverEnumerator(pusherIndex, self);
 		}
 
 		[Serializable]
-		internal sealed class bv : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+		internal sealed class GameOverEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
 		{
 			internal int index;
 
@@ -266,7 +266,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game self;
 
-			public bv(int PusherIndex, Game self_)
+			public GameOverEnumerator(int PusherIndex, Game self_)
 			{
 				pusherIndex = PusherIndex;
 				self = self_;
@@ -275,7 +275,7 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class bw : Boo.Lang.GenericGenerator<WaitForSeconds>
+	internal sealed class GameOverXPBarGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
 		internal float previousProgress;
 
@@ -287,7 +287,7 @@ public partial class Game : MonoBehaviour
 
 		internal Game self;
 
-		public bw(float PreviousProgress, float NewProgress, bool GainedLevel, int XPEarned, Game self_)
+		public GameOverXPBarGenerator(float PreviousProgress, float NewProgress, bool GainedLevel, int XPEarned, Game self_)
 		{
 			previousProgress = PreviousProgress;
 			newProgress = NewProgress;
@@ -298,11 +298,11 @@ public partial class Game : MonoBehaviour
 
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new bx(previousProgress, newProgress, gainedLevel, xpEarned, self);
+			return new GameOverXPBarEnumerator(previousProgress, newProgress, gainedLevel, xpEarned, self);
 		}
 
 		[Serializable]
-		internal sealed class bx : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+		internal sealed class GameOverXPBarEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
 		{
 			internal float fromFill;
 
@@ -324,7 +324,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game self;
 
-			public bx(float PreviousProgress, float NewProgress, bool GainedLevel, int XPEarned, Game self_)
+			public GameOverXPBarEnumerator(float PreviousProgress, float NewProgress, bool GainedLevel, int XPEarned, Game self_)
 			{
 				previousProgress = PreviousProgress;
 				newProgress = NewProgress;
@@ -384,22 +384,22 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class cb : Boo.Lang.GenericGenerator<object>
+	internal sealed class StartCountdownGenerator : Boo.Lang.GenericGenerator<object>
 	{
 		internal Game self;
 
-		public cb(Game self_)
+		public StartCountdownGenerator(Game self_)
 		{
 			self = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
 		{
-			return new cc(self);
+			return new StartCountdownEnumerator(self);
 		}
 
 		[Serializable]
-		internal sealed class cc : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+		internal sealed class StartCountdownEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
 		{
 			internal int previousSecond;
 
@@ -419,7 +419,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game self;
 
-			public cc(Game self_)
+			public StartCountdownEnumerator(Game self_)
 			{
 				self = self_;
 			}
@@ -518,13 +518,13 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class cd : Boo.Lang.GenericGenerator<WaitForSeconds>
+	internal sealed class AddRewardsGenerator : Boo.Lang.GenericGenerator<WaitForSeconds>
 	{
 		internal int index;
 
 		internal Game self;
 
-		public cd(int Index, Game self_)
+		public AddRewardsGenerator(int Index, Game self_)
 		{
 			index = Index;
 			self = self_;
@@ -532,11 +532,11 @@ public partial class Game : MonoBehaviour
 
 		public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator()
 		{
-			return new ce(index, self);
+			return new AddRewardsEnumerator(index, self);
 		}
 
 		[Serializable]
-		internal sealed class ce : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+		internal sealed class AddRewardsEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
 		{
 			internal int count;
 
@@ -548,7 +548,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game self;
 
-			public ce(int Index, Game self_)
+			public AddRewardsEnumerator(int Index, Game self_)
 			{
 				index = Index;
 				self = self_;
@@ -591,22 +591,22 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class cj : Boo.Lang.GenericGenerator<WWW>
+	internal sealed class CheckCrewGenerator : Boo.Lang.GenericGenerator<WWW>
 	{
 		internal Game self;
 
-		public cj(Game self_)
+		public CheckCrewGenerator(Game self_)
 		{
 			self = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<WWW> GetEnumerator()
 		{
-			return new ck(self);
+			return new CheckCrewEnumerator(self);
 		}
 
 		[Serializable]
-		internal sealed class ck : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
+		internal sealed class CheckCrewEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
 		{
 			internal WWWForm form;
 
@@ -616,7 +616,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game self;
 
-			public ck(Game self_)
+			public CheckCrewEnumerator(Game self_)
 			{
 				self = self_;
 			}
@@ -692,28 +692,28 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class cl : Boo.Lang.GenericGenerator<WWW>
+	internal sealed class CrewUnfilledGenerator : Boo.Lang.GenericGenerator<WWW>
 	{
 		internal Game self;
 
-		public cl(Game self_)
+		public CrewUnfilledGenerator(Game self_)
 		{
 			self = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<WWW> GetEnumerator()
 		{
-			return new cm(self);
+			return new CrewUnfilledEnumerator(self);
 		}
 
 		[Serializable]
-		internal sealed class cm : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
+		internal sealed class CrewUnfilledEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
 		{
 			internal WWW request;
 
 			internal Game self;
 
-			public cm(Game self_)
+			public CrewUnfilledEnumerator(Game self_)
 			{
 				self = self_;
 			}
@@ -762,22 +762,22 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed class cn : Boo.Lang.GenericGenerator<WWW>
+	internal sealed class SearchCrewGenerator : Boo.Lang.GenericGenerator<WWW>
 	{
 		internal Game self;
 
-		public cn(Game self_)
+		public SearchCrewGenerator(Game self_)
 		{
 			self = self_;
 		}
 
 		public override System.Collections.Generic.IEnumerator<WWW> GetEnumerator()
 		{
-			return new co(self);
+			return new SearchCrewEnumerator(self);
 		}
 
 		[Serializable]
-		internal sealed class co : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
+		internal sealed class SearchCrewEnumerator : Boo.Lang.GenericGeneratorEnumerator<WWW>, System.Collections.IEnumerator
 		{
 			internal string inviteCode;
 
@@ -787,7 +787,7 @@ public partial class Game : MonoBehaviour
 
 			internal Game self;
 
-			public co(Game self_)
+			public SearchCrewEnumerator(Game self_)
 			{
 				self = self_;
 			}
@@ -837,11 +837,11 @@ public partial class Game : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class cp : Boo.Lang.GenericGenerator<object>
+	internal sealed partial class CrewTopsScrollGenerator : Boo.Lang.GenericGenerator<object>
 	{
 		internal Game self;
 
-		public cp(Game self_)
+		public CrewTopsScrollGenerator(Game self_)
 		{
 			self = self_;
 		}

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public partial class Game : MonoBehaviour
 {
-    internal sealed partial class cp : Boo.Lang.GenericGenerator<object>
+    internal sealed partial class CrewTopsScrollGenerator : Boo.Lang.GenericGenerator<object>
     {
         [Serializable()]
         internal sealed class CrewTopsScrollEnumerator : Boo.Lang.GenericGeneratorEnumerator<object>, IEnumerator

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 public partial class Game : MonoBehaviour
 {
-	// Used only by the plain copies of jobs that now run through their generator classes.
+	// Used only by the plain copies of coroutines that run through their generator classes.
 	Text CrewAdmin;
 	LocalizedInputField CrewSetupRename;
 	Button IngameCrewSetupRename;
@@ -32,26 +32,26 @@ public partial class Game : MonoBehaviour
 	AudioSource BoomSource;
 	GameObject Destroyed;
 
-	#region Jobs run through their generator classes
+	#region Coroutines run through their generator classes
 
 	public virtual IEnumerator StartCountdown()
 	{
-		return new cb(this).GetEnumerator();
+		return new StartCountdownGenerator(this).GetEnumerator();
 	}
 
 	public virtual IEnumerator Destruct(int PlayerIndex)
 	{
-		return new bs(PlayerIndex, this).GetEnumerator();
+		return new DestructGenerator(PlayerIndex, this).GetEnumerator();
 	}
 
 	public virtual IEnumerator CheckCrew()
 	{
-		return new cj(this).GetEnumerator();
+		return new CheckCrewGenerator(this).GetEnumerator();
 	}
 
 	public virtual IEnumerator ScrollCrewJoinMottos()
 	{
-		return new cp(this).GetEnumerator();
+		return new CrewTopsScrollGenerator(this).GetEnumerator();
 	}
 
 	public virtual IEnumerator JoinCrew(int Index)
@@ -79,13 +79,13 @@ public partial class Game : MonoBehaviour
 		return new CrewBoardsGenerator(List, this).GetEnumerator();
 	}
 
-	internal sealed partial class bs
+	internal sealed partial class DestructGenerator
 	{
 		internal int playerIndex;
 
 		internal Game self;
 
-		public bs(int PlayerIndex, Game self_)
+		public DestructGenerator(int PlayerIndex, Game self_)
 		{
 			playerIndex = PlayerIndex;
 			self = self_;
@@ -93,41 +93,41 @@ public partial class Game : MonoBehaviour
 
 		public override IEnumerator<YieldInstruction> GetEnumerator()
 		{
-			return new bt(playerIndex, self);
+			return new DestructEnumerator(playerIndex, self);
 		}
 
-		internal sealed partial class bt
+		internal sealed partial class DestructEnumerator
 		{
-			internal int sa;
-			internal Camera sb;
-			internal float sc;
-			internal bool sd;
-			internal float se;
-			internal Quaternion sf;
-			internal Quaternion sg;
-			internal Vector3 sh;
-			internal float si;
-			internal bool sj;
-			internal Vector2 sk;
-			internal Vector3 sl;
-			internal Vector2 sm;
-			internal float sn;
-			internal Color so;
-			internal float sp;
-			internal Vector3 sq;
-			internal float sr;
-			internal Vector3 ss;
-			internal float st;
-			internal Vector3 su;
-			internal float sv;
-			internal Vector3 sw;
-			internal int sx;
-			internal Game sy;
+			internal int index;
+			internal Camera camera;
+			internal float timer;
+			internal bool playedSwitch;
+			internal float buttonY;
+			internal Quaternion fromRotation;
+			internal Quaternion toRotation;
+			internal Vector3 fromPosition;
+			internal float flashTimer;
+			internal bool playedExplosion;
+			internal Vector2 shakePhase;
+			internal Vector3 fromAngles;
+			internal Vector2 shake;
+			internal float alpha;
+			internal Color color;
+			internal float yaw;
+			internal Vector3 buttonAngles;
+			internal float cameraHeight;
+			internal Vector3 cameraPosition;
+			internal float pushY;
+			internal Vector3 pushPosition;
+			internal float releaseY;
+			internal Vector3 releasePosition;
+			internal int playerIndex;
+			internal Game self;
 
-			public bt(int PlayerIndex, Game self_)
+			public DestructEnumerator(int PlayerIndex, Game self_)
 			{
-				sx = PlayerIndex;
-				sy = self_;
+				playerIndex = PlayerIndex;
+				self = self_;
 			}
 		}
 	}
