@@ -7,15 +7,15 @@ public partial class Game : UnityEngine.MonoBehaviour
 	{
 		var text = Plan.Seed.ToString();
 		text = RuntimeServices.op_Addition(text, ",,");
-		int num = 0;
-		while (num < Plan.Colors.Length)
+		int index = 0;
+		while (index < Plan.Colors.Length)
 		{
-			if (num != 0)
+			if (index != 0)
 			{
 				text = RuntimeServices.op_Addition(text, ",");
 			}
-			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.Colors[num].r.ToString("F1", System.Globalization.CultureInfo.InvariantCulture), "x"), Plan.Colors[num].g.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)), "x"), Plan.Colors[num].b.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)));
-			num++;
+			text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Plan.Colors[index].r.ToString("F1", System.Globalization.CultureInfo.InvariantCulture), "x"), Plan.Colors[index].g.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)), "x"), Plan.Colors[index].b.ToString("F1", System.Globalization.CultureInfo.InvariantCulture)));
+			index++;
 		}
 		text = RuntimeServices.op_Addition(text, ",,");
 		if (Plan.PlanetType == 0)
@@ -65,13 +65,13 @@ public partial class Game : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			string[] array = lookStr.Split(",".ToCharArray());
-			if (array.Length >= 4)
+			string[] parts = lookStr.Split(",".ToCharArray());
+			if (parts.Length >= 4)
 			{
-				float x = float.Parse(array[0], System.Globalization.CultureInfo.InvariantCulture);
-				float y = float.Parse(array[1], System.Globalization.CultureInfo.InvariantCulture);
-				float z = float.Parse(array[2], System.Globalization.CultureInfo.InvariantCulture);
-				float w = float.Parse(array[3], System.Globalization.CultureInfo.InvariantCulture);
+				float x = float.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+				float y = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+				float z = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
+				float w = float.Parse(parts[3], System.Globalization.CultureInfo.InvariantCulture);
 				result = new UnityEngine.Quaternion(x, y, z, w);
 			}
 			else
@@ -154,130 +154,130 @@ public partial class Game : UnityEngine.MonoBehaviour
 		{
 			return;
 		}
-		string[] array = msg.Split(":".ToCharArray());
-		int num;
-		if (!int.TryParse(array[0], out num))
+		string[] parts = msg.Split(":".ToCharArray());
+		int type;
+		if (!int.TryParse(parts[0], out type))
 		{
 			return;
 		}
-		if (num == 2)
+		if (type == 2)
 		{
 			countdownTime = 0;
 		}
-		else if ((num == 3 || num == 4) && array.Length >= 3)
+		else if ((type == 3 || type == 4) && parts.Length >= 3)
 		{
-			var text = array[2];
-			int senderIndex = Menus.OnlineKeyToIndex(array[1]);
+			var text = parts[2];
+			int senderIndex = Menus.OnlineKeyToIndex(parts[1]);
 			if (senderIndex < 0 || senderIndex >= Menus.OnlinePlayers.Count || senderIndex >= SpaceMonkeys.Length)
 			{
 				return;
 			}
-			if (num == 3)
+			if (type == 3)
 			{
-				int num2;
-				if (!int.TryParse(text, out num2))
+				int chatNum;
+				if (!int.TryParse(text, out chatNum))
 				{
 					return;
 				}
-				if (num2 >= 0 && num2 < ChatButtons.Length)
+				if (chatNum >= 0 && chatNum < ChatButtons.Length)
 				{
-					UnityEngine.UI.Text text2 = (UnityEngine.UI.Text)((UnityEngine.Component)ChatButtons[num2].gameObject.transform.Find("Label")).GetComponent(typeof(UnityEngine.UI.Text));
-					text = text2.text;
+					UnityEngine.UI.Text label = (UnityEngine.UI.Text)ChatButtons[chatNum].gameObject.transform.Find("Label").GetComponent(typeof(UnityEngine.UI.Text));
+					text = label.text;
 				}
 				else
 				{
 					return;
 				}
-				AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[Menus.OnlineKeyToIndex(array[1])].ChatColor), ">"), Menus.OnlinePlayers[Menus.OnlineKeyToIndex(array[1])].Name), ":</color> "), text.ToUpper()));
+				AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[Menus.OnlineKeyToIndex(parts[1])].ChatColor), ">"), Menus.OnlinePlayers[Menus.OnlineKeyToIndex(parts[1])].Name), ":</color> "), text.ToUpper()));
 			}
 			else
 			{
-				AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[Menus.OnlineKeyToIndex(array[1])].ChatColor), ">"), Menus.OnlinePlayers[Menus.OnlineKeyToIndex(array[1])].Name), ":</color> "), Menus.Profanity(Menus.NUnEscapeURL(text))));
+				AddChat(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("<color=#", SpaceMonkeys[Menus.OnlineKeyToIndex(parts[1])].ChatColor), ">"), Menus.OnlinePlayers[Menus.OnlineKeyToIndex(parts[1])].Name), ":</color> "), Menus.Profanity(Menus.NUnEscapeURL(text))));
 			}
 		}
-		else if (num == 5 && array.Length >= 4)
+		else if (type == 5 && parts.Length >= 4)
 		{
-			var text3 = array[1];
-			var text4 = array[3];
-			int num3 = 0;
-			while (num3 < Menus.OnlinePlayers.Count)
+			var key = parts[1];
+			var look = parts[3];
+			int index = 0;
+			while (index < Menus.OnlinePlayers.Count)
 			{
-				if (Menus.OnlinePlayers[num3].Key == text3)
+				if (Menus.OnlinePlayers[index].Key == key)
 				{
-					SpaceMonkeys[num3].LookDirection = LookString(text4);
+					SpaceMonkeys[index].LookDirection = LookString(look);
 					break;
 				}
-				num3++;
+				index++;
 			}
 		}
-		else if (num == 6 && array.Length >= 3)
+		else if (type == 6 && parts.Length >= 3)
 		{
-			var text5 = array[1];
-			float num4;
-			if (!float.TryParse(array[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num4))
+			var key = parts[1];
+			float pushTime;
+			if (!float.TryParse(parts[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out pushTime))
 			{
 				return;
 			}
-			var num5 = 0;
+			var pusherIndex = 0;
 			for (int i = 0; i < Menus.OnlinePlayers.Count; i++)
 			{
-				if (Menus.OnlinePlayers[i].Key == text5)
+				if (Menus.OnlinePlayers[i].Key == key)
 				{
-					num5 = i;
+					pusherIndex = i;
 					break;
 				}
 			}
 			if (traveling)
 			{
-				firstPushTime = (int)num4;
-				StartCoroutine(Destruct(num5));
+				firstPushTime = (int)pushTime;
+				StartCoroutine(Destruct(pusherIndex));
 			}
 		}
-		else if (num == 7 && array.Length >= 3)
+		else if (type == 7 && parts.Length >= 3)
 		{
-			var text6 = array[1];
-			bool flag;
-			if (!bool.TryParse(array[2], out flag))
+			var key = parts[1];
+			bool drawn;
+			if (!bool.TryParse(parts[2], out drawn))
 			{
 				return;
 			}
-			int num7 = 0;
-			while (num7 < Menus.OnlinePlayers.Count)
+			int index = 0;
+			while (index < Menus.OnlinePlayers.Count)
 			{
-				if (Menus.OnlinePlayers[num7].Key == text6)
+				if (Menus.OnlinePlayers[index].Key == key)
 				{
-					SpaceMonkeys[num7].WeaponDrawn = flag;
+					SpaceMonkeys[index].WeaponDrawn = drawn;
 					break;
 				}
-				num7++;
+				index++;
 			}
 		}
-		else if (num == 8 && array.Length >= 4)
+		else if (type == 8 && parts.Length >= 4)
 		{
-			var text7 = array[1];
-			var text8 = array[2];
-			var text9 = System.Text.RegularExpressions.Regex.Split(array[3], ",");
+			var shooterKey = parts[1];
+			var shooteeKey = parts[2];
+			var hit = System.Text.RegularExpressions.Regex.Split(parts[3], ",");
 			float hitX;
 			float hitY;
 			float hitZ;
-			if (text9.Length < 3 || !float.TryParse(text9[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitX) || !float.TryParse(text9[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitY) || !float.TryParse(text9[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitZ))
+			if (hit.Length < 3 || !float.TryParse(hit[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitX) || !float.TryParse(hit[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitY) || !float.TryParse(hit[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hitZ))
 			{
 				return;
 			}
-			var num8 = 0;
-			var num9 = -1;
+			var shooterIndex = 0;
+			var shooteeIndex = -1;
 			for (int i = 0; i < Menus.OnlinePlayers.Count; i++)
 			{
-				if (Menus.OnlinePlayers[i].Key == text7)
+				if (Menus.OnlinePlayers[i].Key == shooterKey)
 				{
-					num8 = i;
+					shooterIndex = i;
 				}
-				else if (Menus.OnlinePlayers[i].Key == text8)
+				else if (Menus.OnlinePlayers[i].Key == shooteeKey)
 				{
-					num9 = i;
+					shooteeIndex = i;
 				}
 			}
-			StartCoroutine(ShootGunOpponent(num8, num9, new UnityEngine.Vector3(hitX, hitY, hitZ)));
+			StartCoroutine(ShootGunOpponent(shooterIndex, shooteeIndex, new UnityEngine.Vector3(hitX, hitY, hitZ)));
 		}
 	}
 
@@ -293,7 +293,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		Gun.ExecuteSpark(HitPoint, UnityEngine.Vector3.zero);
 		if (!Menus.MuteSounds)
 		{
-			UnityEngine.AudioSource.PlayClipAtPoint(Gun.Weapons[int.Parse((string)RuntimeServices.Coerce(Menus.OnlinePlayers[ShooterIndex].Prefix[1], typeof(string)))-1].Fire, UnityEngine.Vector3.Lerp(SpaceMonkeys[ShooterIndex].Model.transform.position, transform.position, 0.5f), 1.0f);
+			UnityEngine.AudioSource.PlayClipAtPoint(Gun.Weapons[int.Parse(Menus.OnlinePlayers[ShooterIndex].Prefix[1])-1].Fire, UnityEngine.Vector3.Lerp(SpaceMonkeys[ShooterIndex].Model.transform.position, transform.position, 0.5f), 1.0f);
 		}
 		if (ShooteeIndex != -1)
 		{
@@ -313,7 +313,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		((UnityEngine.Component)SpaceMonkeys[ShooterIndex].GunFlare).gameObject.SetActive(true);
+		SpaceMonkeys[ShooterIndex].GunFlare.gameObject.SetActive(true);
 		var t = 0.0f;
 		while (t < 1.0f)
 		{
@@ -321,7 +321,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 			yield return null;
 			t += UnityEngine.Time.deltaTime * 3;
 		}
-		((UnityEngine.Component)SpaceMonkeys[ShooterIndex].GunFlare).gameObject.SetActive(false);
+		SpaceMonkeys[ShooterIndex].GunFlare.gameObject.SetActive(false);
 	}
 
 	public virtual int Lives()
@@ -331,16 +331,16 @@ public partial class Game : UnityEngine.MonoBehaviour
 
 	public virtual bool AddLives(int amt)
 	{
-		var num = Saver.GetInt("Lives");
+		var lives = Saver.GetInt("Lives");
 		bool result;
-		if (amt < 0 && amt * -1 > num)
+		if (amt < 0 && amt * -1 > lives)
 		{
 			result = false;
 		}
 		else
 		{
-			num += amt;
-			Saver.Set("Lives", num);
+			lives += amt;
+			Saver.Set("Lives", lives);
 			Saver.Save();
 			result = true;
 		}
@@ -366,9 +366,8 @@ public partial class Game : UnityEngine.MonoBehaviour
 		Menu.AddExperience(Change);
 		ScoreRankValue.text = Menu.Level().ToString();
 		ScoreBadge.sprite = GetRankBadge(Menu.Level());
-		var num = Menu.Progress();
 		UnityEngine.Vector3 localScale = ScoreRankFill.localScale;
-		localScale.x = num;
+		localScale.x = Menu.Progress();
 		ScoreRankFill.localScale = localScale;
 	}
 
@@ -460,7 +459,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.GameObject NewHolder = null;
 		SpaceMonkeys[ShooteeIndex].Stunned = true;
-		var StunTime = this.GunStunTime(int.Parse((string)RuntimeServices.Coerce(Menus.OnlinePlayers[ShooterIndex].Prefix[1], typeof(string)))) * this.CharacterRecoveryFactor(int.Parse((string)RuntimeServices.Coerce(Menus.OnlinePlayers[ShooteeIndex].Prefix[1], typeof(string))), SpaceMonkeys[ShooteeIndex].HasProPack);
+		var StunTime = this.GunStunTime(int.Parse(Menus.OnlinePlayers[ShooterIndex].Prefix[1])) * this.CharacterRecoveryFactor(int.Parse(Menus.OnlinePlayers[ShooteeIndex].Prefix[1]), SpaceMonkeys[ShooteeIndex].HasProPack);
 		if (ShooterIndex == Menus.YourIndex)
 		{
 			Menus.Score("tases");
@@ -476,7 +475,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		if (ShooteeIndex == Menus.YourIndex)
 		{
 			Menus.Score("tased");
-			((UnityEngine.Component)InGameStun).gameObject.SetActive(true);
+			InGameStun.gameObject.SetActive(true);
 			if(Guns.UseVibration)
 			{
 				UnityEngine.Handheld.Vibrate();
@@ -535,10 +534,9 @@ public partial class Game : UnityEngine.MonoBehaviour
 			{
 				if (ShooteeIndex == Menus.YourIndex)
 				{
-					var num = UnityEngine.Mathf.Lerp(0f, 0.3f, UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(Counter * 10)));
-					UnityEngine.Color color = ((UnityEngine.UI.Graphic)InGameStun).color;
-					color.a = num;
-					((UnityEngine.UI.Graphic)InGameStun).color = color;
+					UnityEngine.Color color = InGameStun.color;
+					color.a = UnityEngine.Mathf.Lerp(0f, 0.3f, UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(Counter * 10)));
+					InGameStun.color = color;
 				}
 				else
 				{
@@ -557,7 +555,7 @@ public partial class Game : UnityEngine.MonoBehaviour
 		if (ShooteeIndex == Menus.YourIndex)
 		{
 			TasedSource.Stop();
-			((UnityEngine.Component)InGameStun).gameObject.SetActive(false);
+			InGameStun.gameObject.SetActive(false);
 		}
 		else if (!IsGameOver)
 		{
