@@ -107,24 +107,24 @@ public partial class Game : MonoBehaviour
                     {
                         continue;
                     }
-                    scrolledLeftX = leftTops[index].anchoredPosition.x - (float)50 * Time.deltaTime * Menus.MainCanvas.scaleFactor;
+                    scrolledLeftX = leftTops[index].anchoredPosition.x - 50f * Time.deltaTime * Menus.MainCanvas.scaleFactor;
                     scrolledLeftPosition = leftTops[index].anchoredPosition;
                     scrolledLeftPosition.x = scrolledLeftX;
                     leftTops[index].anchoredPosition = scrolledLeftPosition;
-                    scrolledRightX = rightTops[index].anchoredPosition.x - (float)50 * Time.deltaTime * Menus.MainCanvas.scaleFactor;
+                    scrolledRightX = rightTops[index].anchoredPosition.x - 50f * Time.deltaTime * Menus.MainCanvas.scaleFactor;
                     scrolledRightPosition = rightTops[index].anchoredPosition;
                     scrolledRightPosition.x = scrolledRightX;
                     rightTops[index].anchoredPosition = scrolledRightPosition;
                     if (!(leftTops[index].anchoredPosition.x >= -leftTops[index].sizeDelta.x))
                     {
-                        wrappedLeftX = Mathf.Max(((RectTransform)game.CrewJoinRow.GetComponent(typeof(RectTransform))).sizeDelta.x + game.CrewJoinPurchaseCenter.sizeDelta.x + game.CrewJoinPurchaseCenterMessageMask.sizeDelta.x, rightTops[index].anchoredPosition.x + rightTops[index].sizeDelta.x + (float)60);
+                        wrappedLeftX = Mathf.Max(((RectTransform)game.CrewJoinRow.GetComponent(typeof(RectTransform))).sizeDelta.x + game.CrewJoinPurchaseCenter.sizeDelta.x + game.CrewJoinPurchaseCenterMessageMask.sizeDelta.x, rightTops[index].anchoredPosition.x + rightTops[index].sizeDelta.x + 60f);
                         wrappedLeftPosition = leftTops[index].anchoredPosition;
                         wrappedLeftPosition.x = wrappedLeftX;
                         leftTops[index].anchoredPosition = wrappedLeftPosition;
                     }
                     if (!(rightTops[index].anchoredPosition.x >= -rightTops[index].sizeDelta.x))
                     {
-                        wrappedRightX = Mathf.Max(((RectTransform)game.CrewJoinRow.GetComponent(typeof(RectTransform))).sizeDelta.x + game.CrewJoinPurchaseCenter.sizeDelta.x + game.CrewJoinPurchaseCenterMessageMask.sizeDelta.x, leftTops[index].anchoredPosition.x + leftTops[index].sizeDelta.x + (float)60);
+                        wrappedRightX = Mathf.Max(((RectTransform)game.CrewJoinRow.GetComponent(typeof(RectTransform))).sizeDelta.x + game.CrewJoinPurchaseCenter.sizeDelta.x + game.CrewJoinPurchaseCenterMessageMask.sizeDelta.x, leftTops[index].anchoredPosition.x + leftTops[index].sizeDelta.x + 60f);
                         wrappedRightPosition = rightTops[index].anchoredPosition;
                         wrappedRightPosition.x = wrappedRightX;
                         rightTops[index].anchoredPosition = wrappedRightPosition;
@@ -579,7 +579,7 @@ public partial class Game : MonoBehaviour
                     case 2:
                         if (game.CrewChatMenu.activeInHierarchy)
                         {
-                            return Yield(3, new WaitForSeconds((float)20));
+                            return Yield(3, new WaitForSeconds(20f));
                         }
                         YieldDefault(1);
                         return false;

@@ -62,7 +62,7 @@ public partial class Game : MonoBehaviour
 		LaunchButton.interactable = false;
 		// The launch button stays disabled for 4 seconds after a match is found, which blocks
 		// repeated launches during that time.
-		yield return new WaitForSeconds((float)4);
+		yield return new WaitForSeconds(4f);
 		LaunchButton.interactable = true;
 	}
 
@@ -132,13 +132,11 @@ public partial class Game : MonoBehaviour
 				}
 				if ( TheString.EndsWith( "_" ) )
 				{
-					Assets.Scripts.SystemObject._string _string = new Assets.Scripts.SystemObject._string( TheString );
-					TheString = _string.Substring( 0, TheString.Length - 1 );
+					TheString = new Assets.Scripts.SystemObject._string( TheString ).Substring( 0, TheString.Length - 1 );
 				}
 				if ( TheString.StartsWith( "_" ) )
 				{
-					Assets.Scripts.SystemObject._string _string2 = new Assets.Scripts.SystemObject._string( TheString );
-					TheString = _string2.Substring( 1, TheString.Length );
+					TheString = new Assets.Scripts.SystemObject._string( TheString ).Substring( 1, TheString.Length );
 				}
 				// Only when some underscore-separated piece changes length when wrapped in _string
 				// is the name rebuilt. Every piece after the first is then lower-cased and
@@ -149,18 +147,17 @@ public partial class Game : MonoBehaviour
 					{
 						'_'
 					});
-					int num = 0;
-					while ( num < TheArr.Length )
+					int index = 0;
+					while ( index < TheArr.Length )
 					{
-						if ( new Assets.Scripts.SystemObject._string( TheArr[num] ).Length != TheArr[num].Length )
+						if ( new Assets.Scripts.SystemObject._string( TheArr[index] ).Length != TheArr[index].Length )
 						{
 							bool firstOne = true;
-							string[] array = TheArr;
 							TheString = string.Empty;
-							int num2 = 0;
-							while ( num2 < array.Length )
+							int partIndex = 0;
+							while ( partIndex < TheArr.Length )
 							{
-								string s = array[num2];
+								string s = TheArr[partIndex];
 								if ( firstOne )
 								{
 									firstOne = false;
@@ -174,11 +171,11 @@ public partial class Game : MonoBehaviour
 									TheString += "_";
 								}
 								TheString += s;
-								num2++;
+								partIndex++;
 							}
 							break;
 						}
-						num++;
+						index++;
 					}
 				}
 				// Names shorter than 3 characters fall back to the planet name. This matches the
@@ -257,7 +254,7 @@ public partial class Game : MonoBehaviour
 		{
 			// Rotates at 1 degree per second and stops as soon as the destination menu is hidden.
 			// The same applies to ShowPlanetRotate.
-			this.DestinationPlanet.transform.Rotate(new Vector3((float)0, (float)0, Time.deltaTime));
+			this.DestinationPlanet.transform.Rotate(new Vector3(0f, 0f, Time.deltaTime));
 			yield return null;
 		}
 	}
@@ -284,7 +281,7 @@ public partial class Game : MonoBehaviour
 			}
 		}
 		duplicateFirstPersonController.Find( "Camera" ).GetComponent<Camera>().enabled = true;
-		duplicateFirstPersonController.Find( "Camera" ).GetComponent<Camera>().transform.localEulerAngles = new Vector3((float)0, (float)0, (float)0);
+		duplicateFirstPersonController.Find( "Camera" ).GetComponent<Camera>().transform.localEulerAngles = new Vector3(0f, 0f, 0f);
 		this.GetComponent<AudioSource>().enabled = false;
 		float counter = 0f;
 		while ( counter < 3f )
@@ -318,13 +315,13 @@ public partial class Game : MonoBehaviour
 	{
 		Vector2 CameraSway = new Vector2();
 		this.transform.position = new Vector3(65.4f, -3.3f, 2.72f);
-		this.InGameSkybox.Rotate(new Vector3(UnityEngine.Random.Range((float)0, (float)360), (float)0, (float)0));
+		this.InGameSkybox.Rotate(new Vector3(UnityEngine.Random.Range(0f, 360f), 0f, 0f));
 		while ( true )
 		{
 			CameraSway.x += 1.2f * Time.deltaTime * 1f;
 			CameraSway.y += 0.8f * Time.deltaTime * 1f;
 			Vector2 CameraSwayUsable = new Vector2(Mathf.Sin(CameraSway.x) * 0.5f, Mathf.Sin(CameraSway.y) * 1f) * 0.5f;
-			this.transform.eulerAngles = new Vector3(-2.8f + CameraSwayUsable.x, 74.5f + CameraSwayUsable.y, (float)0);
+			this.transform.eulerAngles = new Vector3(-2.8f + CameraSwayUsable.x, 74.5f + CameraSwayUsable.y, 0f);
 			yield return null;
 		}
 	}
@@ -465,7 +462,7 @@ public partial class Game : MonoBehaviour
 
 	public virtual void Tutorial5()
 	{
-		Menu.Popup(Loc.L("Tutorial5"), (float)10);
+		Menu.Popup(Loc.L("Tutorial5"), 10f);
 		StartCoroutine(DoZoom());
 	}
 
@@ -508,7 +505,7 @@ public partial class Game : MonoBehaviour
 				StoreSaleHeaderText.transform.parent.gameObject.SetActive( false );
 				MainStoreBanner.SetActive( false );
 			}
-			yield return new WaitForSeconds((float)1);
+			yield return new WaitForSeconds(1f);
 		}
 	}
 
@@ -528,7 +525,7 @@ public partial class Game : MonoBehaviour
 
 	public virtual IEnumerator DoZoom()
 	{
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1f);
 		Menu.Popup("With this amount of experience, I'm going to give you the weapons authorization that you need to complete these missions.", Tutorial7, PopupDelay);
 	}
 
@@ -539,8 +536,8 @@ public partial class Game : MonoBehaviour
 		while ( true )
 		{
 			Counter += Time.deltaTime * 0.3f;
-			this.SpaceMadnessMonkey.Rotate(new Vector3((float)0, (float)0, (float)1) * Time.deltaTime * 10f);
-			this.SpaceMadnessMonkey.localScale = new Vector3((float)1, Mathf.Sin(Counter * 4f) * 0.4f + 1f, (float)1) * 3.7f * (0.9f + Mathf.Sin(Counter * 2f) * 0.1f);
+			this.SpaceMadnessMonkey.Rotate(new Vector3(0f, 0f, 1f) * Time.deltaTime * 10f);
+			this.SpaceMadnessMonkey.localScale = new Vector3(1f, Mathf.Sin(Counter * 4f) * 0.4f + 1f, 1f) * 3.7f * (0.9f + Mathf.Sin(Counter * 2f) * 0.1f);
 			this.SpaceMadnessText1.eulerAngles = new Vector3(Mathf.Sin(Counter * 20f) * 4f, Mathf.Cos(Counter * 15f) * 4f, -5.371f + Mathf.Cos(Counter * 11f) * 2f);
 			this.SpaceMadnessText2.eulerAngles = new Vector3(Mathf.Cos(Counter * 16f) * 4f, Mathf.Sin(Counter * 23f) * 4f, 13.8f + Mathf.Sin(Counter * 19f) * 2f);
 			( ( Shadow )this.SpaceMadnessText1.GetComponent( typeof( Shadow ) ) ).effectColor = Color.Lerp(Color.blue, Color.white, Mathf.Abs(Mathf.Sin(Counter * 5f)));
@@ -548,7 +545,7 @@ public partial class Game : MonoBehaviour
 			this.SpaceMadnessBackground.color = Color.Lerp(Color.red, Color.blue, Mathf.Abs(Mathf.Sin(Counter * 3.5f)));
 			this.UIMonkeyLight.intensity = Mathf.Sin(Counter * 12f) * 0.3f + 2f;
 			this.UIMonkeyLight.color = this.SpaceMadnessBackground.color;
-			this.UIMonkeyLight.transform.Rotate(new Vector3((float)0, 290.4f * Time.deltaTime, (float)0));
+			this.UIMonkeyLight.transform.Rotate(new Vector3(0f, 290.4f * Time.deltaTime, 0f));
 			yield return null;
 		}
 	}
@@ -686,7 +683,7 @@ public partial class Game : MonoBehaviour
 	{
 		while ( ChoosePlanetMenu.activeSelf )
 		{
-			this.ChoosePlanetPlanet.transform.Rotate(new Vector3((float)0, (float)0, Time.deltaTime));
+			this.ChoosePlanetPlanet.transform.Rotate(new Vector3(0f, 0f, Time.deltaTime));
 			yield return null;
 		}
 	}
@@ -698,13 +695,13 @@ public partial class Game : MonoBehaviour
 		// density or 0. For example "253,,0.1x0.4x0.6,...,,1,,1,,0.358,0.452,,0.99".
 		string[] values = Regex.Split(PlanetString, ",,");
 		Plan.Seed = int.Parse(values[0]);
-		string[] array = Regex.Split(values[1], ",");
-		for (int i = 0; i < array.Length; i++)
+		string[] colors = Regex.Split(values[1], ",");
+		for (int i = 0; i < colors.Length; i++)
 		{
-			string[] array2 = Regex.Split(array[i], "x");
+			string[] rgb = Regex.Split(colors[i], "x");
 			// Plan.Colors must already have one slot for each colour in the string.
 			ref Color color = ref Plan.Colors[i];
-			color = new Color(Single.Parse(array2[0], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(array2[1], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(array2[2], System.Globalization.CultureInfo.InvariantCulture));
+			color = new Color(Single.Parse(rgb[0], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(rgb[1], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(rgb[2], System.Globalization.CultureInfo.InvariantCulture));
 		}
 		if (values[2] == "0")
 		{
@@ -729,9 +726,9 @@ public partial class Game : MonoBehaviour
 		else
 		{
 			Plan.Clouds = true;
-			string[] array3 = Regex.Split(values[4], ",");
-			Plan.CloudDensity = float.Parse(array3[0], System.Globalization.CultureInfo.InvariantCulture);
-			Plan.CloudTransparency = float.Parse(array3[1], System.Globalization.CultureInfo.InvariantCulture);
+			string[] clouds = Regex.Split(values[4], ",");
+			Plan.CloudDensity = float.Parse(clouds[0], System.Globalization.CultureInfo.InvariantCulture);
+			Plan.CloudTransparency = float.Parse(clouds[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		if (values[5] == "0")
 		{

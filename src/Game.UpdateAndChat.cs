@@ -5,19 +5,19 @@ public partial class Game : UnityEngine.MonoBehaviour
         Menu.CheckButtons();
         nDraw.TakeTouches(Menus.Touches);
 
-        InGameSkybox.transform.Rotate(new UnityEngine.Vector3((UnityEngine.Time.deltaTime * 0.5f), (float)0, (float)0), UnityEngine.Space.World);
+        InGameSkybox.transform.Rotate(new UnityEngine.Vector3((UnityEngine.Time.deltaTime * 0.5f), 0f, 0f), UnityEngine.Space.World);
 
         // do this all the time... even if we aren't in Introduction we get caught in their rotate and it's physically silly anyway
-        WorldPlanet.transform.Rotate(new UnityEngine.Vector3((float)0, (float)0, (UnityEngine.Time.deltaTime * (-0.4f))));
+        WorldPlanet.transform.Rotate(new UnityEngine.Vector3(0f, 0f, (UnityEngine.Time.deltaTime * (-0.4f))));
         if ((this.RotatingArtifacts == true))
         {
-            int i = (int)0;
+            int i = 0;
             var touches = Menus.Touches;
             for (int j = touches.Length; i < j; i++)
             {
                 if ((touches[i].phase == UnityEngine.TouchPhase.Began))
                 {
-                    UnityEngine.Ray R = ( (UnityEngine.Camera) this.gameObject.GetComponent(typeof(UnityEngine.Camera)) ).ScreenPointToRay(new UnityEngine.Vector3((float)UnityEngine.Input.mousePosition.x, (float)UnityEngine.Input.mousePosition.y, (float)0f));
+                    UnityEngine.Ray R = ( (UnityEngine.Camera) this.gameObject.GetComponent(typeof(UnityEngine.Camera)) ).ScreenPointToRay(new UnityEngine.Vector3(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y, 0f));
                     UnityEngine.RaycastHit hit = new UnityEngine.RaycastHit();
                     // Only layer 14 is tested, so taps on other objects never start an artifact
                     // pick. The ray uses Input.mousePosition, not the touch position.
@@ -69,7 +69,7 @@ public partial class Game : UnityEngine.MonoBehaviour
             {
                 Guns.AllowFireReload = false;
                 
-                GunsLowered = UnityEngine.Mathf.Lerp(this.GunsLowered, -0.2f, UnityEngine.Time.deltaTime * (float)7f);
+                GunsLowered = UnityEngine.Mathf.Lerp(this.GunsLowered, -0.2f, UnityEngine.Time.deltaTime * 7f);
                 Guns.AllowFireReload = false;
                 GunsLoweredTime = UnityEngine.Time.time;
                 GunsLoweredPosition = this.GunsLowered;
@@ -84,7 +84,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                 // While stunned the gyro is frozen and the camera twitches by up to 3 degrees
                 // around the last unstunned rotation. YourTrueRot is captured only while not
                 // stunned, so the twitch never drifts.
-                this.transform.eulerAngles = YourTrueRot +  new UnityEngine.Vector3(UnityEngine.Mathf.Sin(Twitch.x + 11) * 3f, UnityEngine.Mathf.Sin(Twitch.y + 17) * 3f, (float)0);
+                this.transform.eulerAngles = YourTrueRot +  new UnityEngine.Vector3(UnityEngine.Mathf.Sin(Twitch.x + 11) * 3f, UnityEngine.Mathf.Sin(Twitch.y + 17) * 3f, 0f);
             }
             // Check if weapon is drawn
             else if (SpaceMonkeys[Menus.YourIndex].WeaponDrawn)
@@ -94,7 +94,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                 // Raises the gun from where it was when lowering stopped back to 0 over about 0.2
                 // s. GunsLoweredTime and GunsLoweredPosition are refreshed every frame while
                 // lowered, so the lerp starts from the latest lowered pose.
-                GunsLowered = UnityEngine.Mathf.Lerp(GunsLoweredPosition, (float)0f, ((UnityEngine.Time.time - this.GunsLoweredTime) * (float)5f));
+                GunsLowered = UnityEngine.Mathf.Lerp(GunsLoweredPosition, 0f, ((UnityEngine.Time.time - this.GunsLoweredTime) * 5f));
                 // Firing is allowed only once the gun is fully raised and the player is traveling.
                 if (((GunsLowered >= 0) && traveling))
                 {
@@ -121,7 +121,7 @@ public partial class Game : UnityEngine.MonoBehaviour
             {
                 InGameStunWheel.gameObject.SetActive(false);
                 
-                GunsLowered = UnityEngine.Mathf.Lerp(this.GunsLowered, -0.2f, UnityEngine.Time.deltaTime * (float)3f);
+                GunsLowered = UnityEngine.Mathf.Lerp(this.GunsLowered, -0.2f, UnityEngine.Time.deltaTime * 3f);
                 Guns.AllowFireReload = false;
                 GunsLoweredTime = UnityEngine.Time.time;
                 GunsLoweredPosition = this.GunsLowered;
@@ -133,7 +133,7 @@ public partial class Game : UnityEngine.MonoBehaviour
             }
             if ((Guns.Weapon != null))
             {
-                Guns.Weapon.transform.Translate((float)0, this.GunsLowered, (float)0);
+                Guns.Weapon.transform.Translate(0f, this.GunsLowered, 0f);
             }
 
             if (UnityEngine.Debug.isDebugBuild)
@@ -185,7 +185,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                 StopPushingButton();
             }
             
-            int k = (int)0;
+            int k = 0;
             
             
             var Touches = Menus.Touches;
@@ -204,7 +204,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                             // gives a column of 0 to 3.
                             if ((pos.x < ChatTouchRegion.x * 4))
                             {
-                                int bY = (int)0;
+                                int bY = 0;
                                 int bX = (int)UnityEngine.Mathf.Floor(pos.x / ChatTouchRegion.x);
                                 touchedX = bX;
                                 touchingChat = true;
@@ -276,7 +276,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                     {
                         if ((pos.y < ChatTouchRegion.y))
                         {                            
-                            int bY = (int)0;
+                            int bY = 0;
                             int bX = (int)UnityEngine.Mathf.Floor(pos.x / ChatTouchRegion.x);
                             touchedX = bX;
                             TouchingButton(bX, bY);
@@ -358,8 +358,8 @@ public partial class Game : UnityEngine.MonoBehaviour
                     if (!SpaceMonkeys[i].Stunned)
                     {
                         SpaceMonkeys[i].Head.transform.rotation = SpaceMonkeys[i].LookDirection;
-                        SpaceMonkeys[i].Head.transform.Rotate(new UnityEngine.Vector3((float)0, (float)0, (float)-90));
-                        SpaceMonkeys[i].Head.transform.Rotate(new UnityEngine.Vector3(0, SpaceMonkeys[i].Head.transform.root.eulerAngles.y, (float)0), UnityEngine.Space.World);
+                        SpaceMonkeys[i].Head.transform.Rotate(new UnityEngine.Vector3(0f, 0f, -90f));
+                        SpaceMonkeys[i].Head.transform.Rotate(new UnityEngine.Vector3(0, SpaceMonkeys[i].Head.transform.root.eulerAngles.y, 0f), UnityEngine.Space.World);
                         // Heads ease toward their network look direction at deltaTime * 5 per
                         // frame, which smooths jumps between updates. The eased result is stored
                         // as the next frame's start.
@@ -372,7 +372,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                         // of it. PreviousHeadRotations is not updated, so the twitch does not
                         // build up.
                         SpaceMonkeys[i].Head.transform.rotation = PreviousHeadRotations[i];
-                        SpaceMonkeys[i].Head.transform.Rotate(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(Twitch.x + 11) * 5f, UnityEngine.Mathf.Sin(Twitch.y + 6), (float)0));
+                        SpaceMonkeys[i].Head.transform.Rotate(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(Twitch.x + 11) * 5f, UnityEngine.Mathf.Sin(Twitch.y + 6), 0f));
 
                     }
                     
@@ -380,33 +380,33 @@ public partial class Game : UnityEngine.MonoBehaviour
                     // so it only pitches, and the spine copies the result.
                     SpaceMonkeys[i].Torso.transform.rotation = UnityEngine.Quaternion.Lerp(SpaceMonkeys[i].Head.transform.rotation, SpaceMonkeys[i].Torso.transform.rotation, 0.5f);
                     UnityEngine.Vector3 TorsoAngles = SpaceMonkeys[i].Torso.transform.localEulerAngles;
-                    TorsoAngles.y = (int)0;
+                    TorsoAngles.y = 0;
                     SpaceMonkeys[i].Torso.transform.localEulerAngles = TorsoAngles;
                     TorsoAngles = SpaceMonkeys[i].Torso.transform.localEulerAngles;
-                    TorsoAngles.z = (int)0;
+                    TorsoAngles.z = 0;
                     SpaceMonkeys[i].Torso.transform.localEulerAngles = TorsoAngles;
                     SpaceMonkeys[i].Spine.transform.rotation = SpaceMonkeys[i].Torso.transform.rotation;
                     
                     if (SpaceMonkeys[i].Stunned)
                     {
-                        SpaceMonkeys[i].RightShoulder.transform.localEulerAngles = new UnityEngine.Vector3((0 + UnityEngine.Mathf.Sin(Twitch.x + 11) * 5f), (float)-90, (float) -60);
-                        SpaceMonkeys[i].RightArm.transform.localEulerAngles = new UnityEngine.Vector3((-60 + UnityEngine.Mathf.Sin(Twitch.x + 17) * 5f), (float)90, (float)-90);
-                        SpaceMonkeys[i].RightForearm.transform.localEulerAngles = new UnityEngine.Vector3((UnityEngine.Mathf.Sin(Twitch.x + 6) * 5f), (float)0, (float)0);
+                        SpaceMonkeys[i].RightShoulder.transform.localEulerAngles = new UnityEngine.Vector3((0 + UnityEngine.Mathf.Sin(Twitch.x + 11) * 5f), -90f, -60f);
+                        SpaceMonkeys[i].RightArm.transform.localEulerAngles = new UnityEngine.Vector3((-60 + UnityEngine.Mathf.Sin(Twitch.x + 17) * 5f), 90f, -90f);
+                        SpaceMonkeys[i].RightForearm.transform.localEulerAngles = new UnityEngine.Vector3((UnityEngine.Mathf.Sin(Twitch.x + 6) * 5f), 0f, 0f);
 
-                        SpaceMonkeys[i].LeftShoulder.transform.localEulerAngles = new UnityEngine.Vector3((0 + UnityEngine.Mathf.Sin(Twitch.x + 14) * 5f), (float)-90, (float)60);
-                        SpaceMonkeys[i].LeftArm.transform.localEulerAngles = new UnityEngine.Vector3((60 + UnityEngine.Mathf.Sin(Twitch.x + 21) * 5f), (float)90, (float)90);
-                        SpaceMonkeys[i].LeftForearm.transform.localEulerAngles = new UnityEngine.Vector3((0 + UnityEngine.Mathf.Sin(Twitch.x + 8) * 5f), (float)0, (float)0);
+                        SpaceMonkeys[i].LeftShoulder.transform.localEulerAngles = new UnityEngine.Vector3((0 + UnityEngine.Mathf.Sin(Twitch.x + 14) * 5f), -90f, 60f);
+                        SpaceMonkeys[i].LeftArm.transform.localEulerAngles = new UnityEngine.Vector3((60 + UnityEngine.Mathf.Sin(Twitch.x + 21) * 5f), 90f, 90f);
+                        SpaceMonkeys[i].LeftForearm.transform.localEulerAngles = new UnityEngine.Vector3((0 + UnityEngine.Mathf.Sin(Twitch.x + 8) * 5f), 0f, 0f);
                     }
                     else if (SpaceMonkeys[i].WeaponDrawn)
                     {
                         SpaceMonkeys[i].RightArm.transform.rotation = SpaceMonkeys[i].Head.transform.rotation;
-                        SpaceMonkeys[i].RightArm.transform.Rotate(new UnityEngine.Vector3((float)0, (float)165, (float)0));
-                        SpaceMonkeys[i].RightArm.transform.Rotate(new UnityEngine.Vector3((float)180, (float)0, (float)0));
+                        SpaceMonkeys[i].RightArm.transform.Rotate(new UnityEngine.Vector3(0f, 165f, 0f));
+                        SpaceMonkeys[i].RightArm.transform.Rotate(new UnityEngine.Vector3(180f, 0f, 0f));
                         SpaceMonkeys[i].RightArm.transform.rotation = UnityEngine.Quaternion.Lerp(PreviousArmRotations[i], SpaceMonkeys[i].RightArm.transform.rotation, UnityEngine.Time.deltaTime * 5f);
                                                 
                         SpaceMonkeys[i].RightForearm.transform.rotation = SpaceMonkeys[i].Head.transform.rotation;
-                        SpaceMonkeys[i].RightForearm.transform.Rotate(new UnityEngine.Vector3((float)0, (float)80, (float)0));
-                        SpaceMonkeys[i].RightForearm.transform.Rotate(new UnityEngine.Vector3((float)180, (float)0, (float)0));
+                        SpaceMonkeys[i].RightForearm.transform.Rotate(new UnityEngine.Vector3(0f, 80f, 0f));
+                        SpaceMonkeys[i].RightForearm.transform.Rotate(new UnityEngine.Vector3(180f, 0f, 0f));
                         SpaceMonkeys[i].RightForearm.transform.rotation = UnityEngine.Quaternion.Lerp(PreviousForearmRotations[i], SpaceMonkeys[i].RightForearm.transform.rotation, UnityEngine.Time.deltaTime * 5f);
                     }
                     else
@@ -414,7 +414,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                         if (SpaceMonkeys[i].Gun != null)
                         {
                             SpaceMonkeys[i].RightArm.transform.localRotation =  UnityEngine.Quaternion.identity;
-                            SpaceMonkeys[i].RightArm.transform.Rotate(new UnityEngine.Vector3((float)-100, (float)-90, (float)16));
+                            SpaceMonkeys[i].RightArm.transform.Rotate(new UnityEngine.Vector3(-100f, -90f, 16f));
                         }
                         SpaceMonkeys[i].RightArm.transform.rotation = UnityEngine.Quaternion.Lerp(PreviousArmRotations[i], SpaceMonkeys[i].RightArm.transform.rotation, UnityEngine.Time.deltaTime * 5f);
                         // When the weapon is lowered the forearm eases toward the upper arm's
@@ -465,17 +465,17 @@ public partial class Game : UnityEngine.MonoBehaviour
         // size is set exactly at the end.
         for (float v = 0; v<1; v+=UnityEngine.Time.deltaTime)
         {
-            ChatScroll.verticalNormalizedPosition = UnityEngine.Mathf.Lerp(ChatScroll.verticalNormalizedPosition, (float)0, UnityEngine.Time.deltaTime * (float)50f);
+            ChatScroll.verticalNormalizedPosition = UnityEngine.Mathf.Lerp(ChatScroll.verticalNormalizedPosition, 0f, UnityEngine.Time.deltaTime * 50f);
             float TempSize = UnityEngine.Mathf.Lerp(InGameChatbox.sizeDelta.y, TargetSize, v * 1.5f);
             UnityEngine.Vector2 spd = InGameChatbox.sizeDelta;
             spd.y = TempSize;
             InGameChatbox.sizeDelta = spd;
             yield return null;
         }
-        ChatScroll.verticalNormalizedPosition = (float)0;
+        ChatScroll.verticalNormalizedPosition = 0f;
         
         UnityEngine.Vector2 spd2 = InGameChatbox.sizeDelta;
-        spd2.y = (float)TargetSize;
+        spd2.y = TargetSize;
         InGameChatbox.sizeDelta = spd2;
         ChatExpandedGlobal = false;
     }
@@ -537,10 +537,10 @@ public partial class Game : UnityEngine.MonoBehaviour
             {
                 yield break;
             }
-            ChatScroll.verticalNormalizedPosition = UnityEngine.Mathf.Lerp(ChatScroll.verticalNormalizedPosition, (float)0, v);
+            ChatScroll.verticalNormalizedPosition = UnityEngine.Mathf.Lerp(ChatScroll.verticalNormalizedPosition, 0f, v);
             yield return null;
         }
-        ChatScroll.verticalNormalizedPosition = (float)0;
+        ChatScroll.verticalNormalizedPosition = 0f;
     }
     
     public virtual void ClearChat()
@@ -551,7 +551,7 @@ public partial class Game : UnityEngine.MonoBehaviour
             return;
         }
         // Entries are cleared up to kNumLines, so chatLines must hold at least that many.
-        for (int i = (int)0; i < kNumLines; i++)
+        for (int i = 0; i < kNumLines; i++)
         {
             chatLines[i] = string.Empty;
         }
@@ -629,7 +629,7 @@ public partial class Game : UnityEngine.MonoBehaviour
         ChatDrawerOpen.SetActive(false);
         // -1 matches no column, so no header stays tinted after a reset.
         touchedX = -1;
-        for (int i = (int)0; i < ChatButtons.Length; i += 1)
+        for (int i = 0; i < ChatButtons.Length; i += 1)
         {
             if ((bool)ChatButtons[i])
             {                
@@ -644,59 +644,59 @@ public partial class Game : UnityEngine.MonoBehaviour
     
     public virtual void InitializeTune()
     {
-        Menus.TuneAdd("TuneConquestWeek", (float)0);
+        Menus.TuneAdd("TuneConquestWeek", 0f);
         Menus.TuneAdd("TuneIPAddr", "203.0.113.80");
-        Menus.TuneAdd("TuneStartCountdown", (float)5);
-        Menus.TuneAdd("TuneMaxPlayers", (float)3);
-        Menus.TuneAdd("TuneStartLimit", (float)2);
-        Menus.TuneAdd("TuneLookFreqMin", (float)0.800000f);
-        Menus.TuneAdd("TuneLookFreqMax", (float)1.50000f);
-        Menus.TuneAdd("TuneGoldPerDist", (float)0.23f);
-        Menus.TuneAdd("TuneFredTimer", (float)1.4f);
+        Menus.TuneAdd("TuneStartCountdown", 5f);
+        Menus.TuneAdd("TuneMaxPlayers", 3f);
+        Menus.TuneAdd("TuneStartLimit", 2f);
+        Menus.TuneAdd("TuneLookFreqMin", 0.800000f);
+        Menus.TuneAdd("TuneLookFreqMax", 1.50000f);
+        Menus.TuneAdd("TuneGoldPerDist", 0.23f);
+        Menus.TuneAdd("TuneFredTimer", 1.4f);
         
-        Menus.TuneAdd("CharacterCostBase", (float)0);
-        Menus.TuneAdd("CharacterCostScalar", (float)3);
-        Menus.TuneAdd("CharacterCostExponent", (float)2);
+        Menus.TuneAdd("CharacterCostBase", 0f);
+        Menus.TuneAdd("CharacterCostScalar", 3f);
+        Menus.TuneAdd("CharacterCostExponent", 2f);
         
-        Menus.TuneAdd("GunCostBase", (float)-296);
-        Menus.TuneAdd("GunCostScalar", (float)5);
-        Menus.TuneAdd("GunCostExponent", (float)2.5);
+        Menus.TuneAdd("GunCostBase", -296f);
+        Menus.TuneAdd("GunCostScalar", 5f);
+        Menus.TuneAdd("GunCostExponent", 2.5f);
         
-        Menus.TuneAdd("TuneWeeklyPrize1", (float)500);
-        Menus.TuneAdd("TuneWeeklyPrize2", (float)100);
-        Menus.TuneAdd("TuneWeeklyPrize3", (float)50);
-        Menus.TuneAdd("TuneWeeklyPrize4", (float)10);
-        Menus.TuneAdd("TuneArtifactBoost", (float)0.004f);
-        Menus.TuneAdd("TuneArtifactShinyMultiplier", (float)2);
+        Menus.TuneAdd("TuneWeeklyPrize1", 500f);
+        Menus.TuneAdd("TuneWeeklyPrize2", 100f);
+        Menus.TuneAdd("TuneWeeklyPrize3", 50f);
+        Menus.TuneAdd("TuneWeeklyPrize4", 10f);
+        Menus.TuneAdd("TuneArtifactBoost", 0.004f);
+        Menus.TuneAdd("TuneArtifactShinyMultiplier", 2f);
 
-        Menus.TuneAdd("TuneGunCooldownBase", (float)15f);
-        Menus.TuneAdd("TuneGunCooldownScalar", (float)5f);
-        Menus.TuneAdd("TuneGunStunBase", (float)2f);
-        Menus.TuneAdd("TuneGunStunScalar", (float)2f);
-        Menus.TuneAdd("TuneRecoveryMax", (float)0.5f);
-        Menus.TuneAdd("TuneMaxDiamonds", (float)5f);
-        Menus.TuneAdd("TuneStoreSaleInterval", (float)7200);
-        Menus.TuneAdd("TuneIAPAmount0", (float)200);
-        Menus.TuneAdd("TuneIAPAmount1", (float)600);
-        Menus.TuneAdd("TuneIAPAmount2", (float)2500);
-        Menus.TuneAdd("TuneIAPAmount3", (float)8000);
-        Menus.TuneAdd("TuneIAPAmount4", (float)20000);
+        Menus.TuneAdd("TuneGunCooldownBase", 15f);
+        Menus.TuneAdd("TuneGunCooldownScalar", 5f);
+        Menus.TuneAdd("TuneGunStunBase", 2f);
+        Menus.TuneAdd("TuneGunStunScalar", 2f);
+        Menus.TuneAdd("TuneRecoveryMax", 0.5f);
+        Menus.TuneAdd("TuneMaxDiamonds", 5f);
+        Menus.TuneAdd("TuneStoreSaleInterval", 7200f);
+        Menus.TuneAdd("TuneIAPAmount0", 200f);
+        Menus.TuneAdd("TuneIAPAmount1", 600f);
+        Menus.TuneAdd("TuneIAPAmount2", 2500f);
+        Menus.TuneAdd("TuneIAPAmount3", 8000f);
+        Menus.TuneAdd("TuneIAPAmount4", 20000f);
         
-        Menus.TuneAdd("TuneXPScalar", (float)1);        
-        Menus.TuneAdd("TuneArtifactShinyChance", (float)0.0025f);
-        Menus.TuneAdd("TuneLevelReward", (float)20);
-        Menus.TuneAdd("TuneMinimumRewards", (float)4);
-        Menus.TuneAdd("TuneExtraRewards", (float)4);
+        Menus.TuneAdd("TuneXPScalar", 1f);        
+        Menus.TuneAdd("TuneArtifactShinyChance", 0.0025f);
+        Menus.TuneAdd("TuneLevelReward", 20f);
+        Menus.TuneAdd("TuneMinimumRewards", 4f);
+        Menus.TuneAdd("TuneExtraRewards", 4f);
         
         // A ban follows this many matches in a row with a self-destruct.
-        Menus.TuneAdd("TuneConsecutivesForBan", (float)2); //How many matches you have to destroy in a row to get banned
+        Menus.TuneAdd("TuneConsecutivesForBan", 2f); //How many matches you have to destroy in a row to get banned
         // A banned player cannot self-destruct for this many matches.
-        Menus.TuneAdd("TuneBanPunishment", (float)2); // How many matches you can't destroy for if banned
+        Menus.TuneAdd("TuneBanPunishment", 2f); // How many matches you can't destroy for if banned
         
-        Menus.TuneAdd("TuneSecondsForGameCenterTimeout", (float)999);
+        Menus.TuneAdd("TuneSecondsForGameCenterTimeout", 999f);
 
-        Menus.TuneAdd("MatchMinimumTime",(float)60);
-        Menus.TuneAdd("MatchMaximumTime",(float)120);
+        Menus.TuneAdd("MatchMinimumTime",60f);
+        Menus.TuneAdd("MatchMaximumTime",120f);
     }
     
     public virtual void StartRecords()
