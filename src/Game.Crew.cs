@@ -13,8 +13,8 @@ public partial class Game : MonoBehaviour
         CrewInMenu.SetActive(false);
         WWWForm Form = new WWWForm();
         Form.AddField("DeviceID", Settings.DeviceID);
-        string scra = Menus.Hash(Settings.DeviceID + "LEAVE_SALT_PLACEHOLDER");
-        Form.AddField("scra", scra);
+        string signature = Menus.Hash(Settings.DeviceID + "LEAVE_SALT_PLACEHOLDER");
+        Form.AddField("scra", signature);
         WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewLeave.php", Form);
         yield return Call;
         // On success all local team state is cleared and saved before the team is checked again.
@@ -60,8 +60,8 @@ public partial class Game : MonoBehaviour
         Form.AddField("KickNum", YourCrew.Members[Index].ID);
         // The kicked member's ID is added to 3002 as an integer before it joins the string, so the
         // server has to hash the same sum, not the raw ID.
-        string scra = Menus.Hash(Menus.Hash(Settings.DeviceID + "KICK_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "KICK_SALT_PLACEHOLDER_2" + Menus.Hash("KICK_SALT_PLACEHOLDER_3" + (YourCrew.Members[Index].ID + 3002)));
-        Form.AddField("scra", scra);
+        string signature = Menus.Hash(Menus.Hash(Settings.DeviceID + "KICK_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "KICK_SALT_PLACEHOLDER_2" + Menus.Hash("KICK_SALT_PLACEHOLDER_3" + (YourCrew.Members[Index].ID + 3002)));
+        Form.AddField("scra", signature);
         WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewKick.php", Form);
         yield return Call;
         if (string.IsNullOrEmpty(Call.error))
@@ -245,8 +245,8 @@ public partial class Game : MonoBehaviour
         Form.AddField("DeviceID", Settings.DeviceID);
         Form.AddField("CrewID", Saver.GetInt("CrewID"));
         Form.AddField("ChatLine", CrewChatLastMessageID);
-        string scra = Menus.Hash(Menus.Hash(Settings.DeviceID + "CHAT_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "CHAT_SALT_PLACEHOLDER_2" + CrewChatLastMessageID);
-        Form.AddField("scra", scra);
+        string signature = Menus.Hash(Menus.Hash(Settings.DeviceID + "CHAT_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "CHAT_SALT_PLACEHOLDER_2" + CrewChatLastMessageID);
+        Form.AddField("scra", signature);
         WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewChat.php", Form);
         yield return Call;
 
@@ -285,8 +285,8 @@ public partial class Game : MonoBehaviour
         Form.AddField("DeviceID", Settings.DeviceID);
         Form.AddField("CrewID", Saver.GetInt("CrewID"));
         Form.AddField("ChatText", CrewChatInput.text);
-        string scra = Menus.Hash(Menus.Hash(Menus.Hash(Settings.DeviceID + "SEND_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "SEND_SALT_PLACEHOLDER_2" + CrewChatInput.text));
-        Form.AddField("scra", scra);
+        string signature = Menus.Hash(Menus.Hash(Menus.Hash(Settings.DeviceID + "SEND_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "SEND_SALT_PLACEHOLDER_2" + CrewChatInput.text));
+        Form.AddField("scra", signature);
         WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewChat2.php", Form);
 
         yield return Call;
@@ -377,8 +377,8 @@ public partial class Game : MonoBehaviour
         Form.AddField("DeviceID", Settings.DeviceID);
         Form.AddField("CrewID", Saver.GetInt("CrewID"));
         Form.AddField("List", BoardToShow);
-        string scra = Menus.Hash(Menus.Hash(Settings.DeviceID + "BOARDS_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "BOARDS_SALT_PLACEHOLDER_2" + BoardToShow);
-        Form.AddField("scra", scra);
+        string signature = Menus.Hash(Menus.Hash(Settings.DeviceID + "BOARDS_SALT_PLACEHOLDER_1" + Saver.GetInt("CrewID")) + "BOARDS_SALT_PLACEHOLDER_2" + BoardToShow);
+        Form.AddField("scra", signature);
         WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewBoards.php", Form);
         yield return Call;
         CrewLoadingWheel.SetActive(false);
@@ -629,13 +629,13 @@ public partial class Game : MonoBehaviour
 
         // The hash covers the escaped motto, which is the same text the server receives.
         string CrewMotto = Menus.NEscapeURL(CrewMottoSubmitBox.text);
-        string scra = Menus.Hash(Menus.Hash("MOTTO_SALT_PLACEHOLDER_1" + Settings.DeviceID + "MOTTO_SALT_PLACEHOLDER_2") + "MOTTO_SALT_PLACEHOLDER_3" + Menus.Hash(CrewMotto + "MOTTO_SALT_PLACEHOLDER_4" + Privacy));
+        string signature = Menus.Hash(Menus.Hash("MOTTO_SALT_PLACEHOLDER_1" + Settings.DeviceID + "MOTTO_SALT_PLACEHOLDER_2") + "MOTTO_SALT_PLACEHOLDER_3" + Menus.Hash(CrewMotto + "MOTTO_SALT_PLACEHOLDER_4" + Privacy));
 
         Form.AddField("DeviceID", Settings.DeviceID);
         Form.AddField("CrewID", Saver.GetInt("CrewID"));
         Form.AddField("CrewPrivacy", Privacy);
         Form.AddField("CrewMotto", CrewMotto);
-        Form.AddField("scra", scra);
+        Form.AddField("scra", signature);
 
         // Privacy and the motto are set locally only once the server has taken them.
         WWW Call = new WWW("https://game-server.example/System/" + App.SystemName + "/CrewMottoP.php", Form);

@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 
 public partial class Game : MonoBehaviour
 {
-    IEnumerator WhoosMapping()
+    IEnumerator DestinationFlyIn()
     {
         if (DestinationPlanet.GetComponent<Image>())
             DestinationPlanet.GetComponent<Image>().sprite = null;

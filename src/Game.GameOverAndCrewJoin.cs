@@ -414,7 +414,7 @@ public partial class Game : MonoBehaviour {
 	}
 	public virtual IEnumerator MovePlus() {
 		Gradienta TheGrad = InGamePlus.GetComponent<Gradienta>();
-		Text TheT = InGamePlus.GetComponent<Text>();
+		Text PlusText = InGamePlus.GetComponent<Text>();
 
 		InGamePlus.gameObject.SetActive(true);
 
@@ -424,9 +424,9 @@ public partial class Game : MonoBehaviour {
 			InGamePlus.localPosition = plusPosition;
 			TheGrad.vertex1.a = 1 - I;
 			TheGrad.vertex2.a = 1 - I;
-			Color textColor = TheT.color;
+			Color textColor = PlusText.color;
 			textColor.a = 1 - I;
-			TheT.color = textColor;
+			PlusText.color = textColor;
 			InGamePlus.localScale = Vector3.one * (1 - I * 0.6f);
 			yield return null;
 		}
@@ -500,8 +500,8 @@ public partial class Game : MonoBehaviour {
 
 			List<CrewMember> MembersArray = new List<CrewMember>();
 
-			int K = 0;
-			int L = 0;
+			int YouID = 0;
+			int AdminID = 0;
 
 			for (int I = 0; I < Members.Length; I++) {
 				string[] Chosen2 = System.Text.RegularExpressions.Regex.Split(Members[I], ",");
@@ -521,7 +521,7 @@ public partial class Game : MonoBehaviour {
 				}
 
 				if (I == YourCrew.IndexYou) {
-					K = TempMember.ID;
+					YouID = TempMember.ID;
 
 					Saver.Set("CareerRewards", TempMember.Career);
 					Saver.Set("WeeklyRewards", TempMember.Weekly);
@@ -531,7 +531,7 @@ public partial class Game : MonoBehaviour {
 				}
 
 				if (I == YourCrew.IndexAdmin) {
-					L = TempMember.ID;
+					AdminID = TempMember.ID;
 
 					YourCrew.AdminName = TempMember.Name;
 				}
@@ -554,10 +554,10 @@ public partial class Game : MonoBehaviour {
 				YourCrew.Members[I].Career = MembersArray[I].Career;
 				YourCrew.Members[I].Weekly = MembersArray[I].Weekly;
 
-				if (YourCrew.Members[I].ID == K) {
+				if (YourCrew.Members[I].ID == YouID) {
 					YourCrew.IndexYou = I;
 				}
-				if (YourCrew.Members[I].ID == L) {
+				if (YourCrew.Members[I].ID == AdminID) {
 					YourCrew.IndexAdmin = I;
 				}
 			}
@@ -600,15 +600,15 @@ public partial class Game : MonoBehaviour {
 		}
 	}
 	public virtual int CrewSortMembers(CrewMember a, CrewMember b) {
-		int aprop = a.Career;
-		int bprop = b.Career;
+		int aScore = a.Career;
+		int bScore = b.Career;
 
-		if (aprop == bprop) {
-			aprop = a.Weekly;
-			bprop = b.Weekly;
+		if (aScore == bScore) {
+			aScore = a.Weekly;
+			bScore = b.Weekly;
 		}
 
-		return bprop.CompareTo(aprop);
+		return bScore.CompareTo(aScore);
 	}
 	public virtual bool ParseUnfilled(string Data) {
 		ParsedUnfilledCrew = new List<Crew>();
@@ -801,9 +801,9 @@ public partial class Game : MonoBehaviour {
 			AllPlayerNames += Menus.OnlinePlayers[I].Key;
 		}
 
-		int Hax = (int)(Direction * Mathf.Round(MissionProgress * 100));
+		int SignedProgress = (int)(Direction * Mathf.Round(MissionProgress * 100));
 
-		string HashKey = Menus.Hash(Menus.Hash("SALT_1" + Settings.DeviceID + "SALT_2" + Hax + "SALT_3" + AllPlayerNames) + "SALT_4" + Menus.Hash(Menus.NEscapeURL(Menus.PlayerName) + "SALT_5" + (3 * (WeeklyEarned + CareerEarned + 7)) + Saver.Get("Secret")));
+		string HashKey = Menus.Hash(Menus.Hash("SALT_1" + Settings.DeviceID + "SALT_2" + SignedProgress + "SALT_3" + AllPlayerNames) + "SALT_4" + Menus.Hash(Menus.NEscapeURL(Menus.PlayerName) + "SALT_5" + (3 * (WeeklyEarned + CareerEarned + 7)) + Saver.Get("Secret")));
 
 		WWWForm form = new WWWForm();
 
@@ -812,7 +812,7 @@ public partial class Game : MonoBehaviour {
 		form.AddField("Progress", WeeklyEarned.ToString());
 		form.AddField("Progress2", CareerEarned.ToString());
 		form.AddField("Secret", Saver.Get("Secret"));
-		form.AddField("MissionProgress", Hax.ToString());
+		form.AddField("MissionProgress", SignedProgress.ToString());
 		form.AddField("KeyList", AllPlayerNames);
 		form.AddField("scra", HashKey);
 
@@ -964,7 +964,7 @@ public partial class Game : MonoBehaviour {
 	}
 	public virtual IEnumerator LegacyScrollCrewJoinMottos() {
 		float[] Counters = new float[2];
-		Text Chec = null;
+		Text MottoText = null;
 		int I;
 
 		for (int WhichMessage = 0; WhichMessage < 2; WhichMessage++) {
@@ -978,32 +978,32 @@ public partial class Game : MonoBehaviour {
 
 			for (int RowIndex = 0; RowIndex < ListedCrews.Count; RowIndex++) {
 				if (WhichMessage == 0) {
-					Chec = JoinCrewTops[RowIndex];
+					MottoText = JoinCrewTops[RowIndex];
 				} else {
-					Chec = JoinCrewTops2[RowIndex];
+					MottoText = JoinCrewTops2[RowIndex];
 				}
 
-				if (Chec.text.Length > 41) {
-					AllMessages[RowIndex, 0] = Chec.text.Substring(0, 40);
+				if (MottoText.text.Length > 41) {
+					AllMessages[RowIndex, 0] = MottoText.text.Substring(0, 40);
 
 					for (int J = 0; J < 99; J++) {
-						if (Chec.text.Length >= (39 + (J + 1) * 29 + 1)) {
-							AllMessages[RowIndex, J + 1] = Chec.text.Substring(39 + J * 29 + 1, 39 + (J + 1) * 29 - (39 + J * 29 + 1) + 1);
+						if (MottoText.text.Length >= (39 + (J + 1) * 29 + 1)) {
+							AllMessages[RowIndex, J + 1] = MottoText.text.Substring(39 + J * 29 + 1, 39 + (J + 1) * 29 - (39 + J * 29 + 1) + 1);
 						} else {
-							if (Chec.text.Length > 39 + J * 29 + 1)
-								AllMessages[RowIndex, J + 1] = Chec.text.Substring(39 + J * 29 + 1);
+							if (MottoText.text.Length > 39 + J * 29 + 1)
+								AllMessages[RowIndex, J + 1] = MottoText.text.Substring(39 + J * 29 + 1);
 							break;
 						}
 					}
 				} else {
 					if (WhichMessage == 0 && ViewingSearchResults && RowIndex == 0) {
-						Chec.gameObject.SetActive(false);
+						MottoText.gameObject.SetActive(false);
 
 						continue;
 					} else {
-						Chec.gameObject.SetActive(true);
+						MottoText.gameObject.SetActive(true);
 
-						AllMessages[RowIndex, 0] = Chec.text;
+						AllMessages[RowIndex, 0] = MottoText.text;
 					}
 				}
 			}
@@ -1013,9 +1013,9 @@ public partial class Game : MonoBehaviour {
 			while (true) {
 				//Display
 				for (I = 0; I < ListedCrews.Count; I++) {
-					Chec = WhichMessage == 0 ? JoinCrewTops[I] : JoinCrewTops2[I];
+					MottoText = WhichMessage == 0 ? JoinCrewTops[I] : JoinCrewTops2[I];
 					if (AllMessages[I, 0] != null) {
-						Chec.gameObject.SetActive(true);
+						MottoText.gameObject.SetActive(true);
 
 						if (WhichMessage == 0) {
 							JoinCrewTops[I].text = AllMessages[I, IndexOfArray];
@@ -1024,10 +1024,10 @@ public partial class Game : MonoBehaviour {
 						}
 					} else {
 						if (WhichMessage == 0 && ViewingSearchResults && I == 0) {
-							Chec.gameObject.SetActive(false);
+							MottoText.gameObject.SetActive(false);
 							continue;
 						}
-						Chec.text = "";
+						MottoText.text = "";
 					}
 				}
 
@@ -1036,9 +1036,9 @@ public partial class Game : MonoBehaviour {
 					if (I >= JoinCrewTops.Length) break;
 
 					if (WhichMessage == 0) {
-						Chec = JoinCrewTops[I];
+						MottoText = JoinCrewTops[I];
 					} else {
-						Chec = JoinCrewTops2[I];
+						MottoText = JoinCrewTops2[I];
 					}
 
 					if (AllMessages[I, 0] != null) {
@@ -1047,7 +1047,7 @@ public partial class Game : MonoBehaviour {
 
 						for (int J = 0; J < 20; J++) {
 							if (AllMessages[I, J] != null) {
-								if (Chec.text == AllMessages[I, J]) {
+								if (MottoText.text == AllMessages[I, J]) {
 									Contained[J] = true;
 								}
 							}
@@ -1055,20 +1055,20 @@ public partial class Game : MonoBehaviour {
 
 						for (int J = 0; J < 20; J++) {
 							if (AllMessages[I, J] != null) {
-								if (Chec.text == AllMessages[I, J]) {
+								if (MottoText.text == AllMessages[I, J]) {
 									if ((J - 1) >= 0) {
 										if (AllMessages[I, J - 1] != null) {
 											if (Contained[J - 1] == false) {
-												Chec.text = AllMessages[I, J - 1];
+												MottoText.text = AllMessages[I, J - 1];
 												break;
 											}
 										} else {
 
-											Chec.text = AllMessages[I, J];
+											MottoText.text = AllMessages[I, J];
 											break;
 										}
 									} else {
-										Chec.text = AllMessages[I, J];
+										MottoText.text = AllMessages[I, J];
 										break;
 									}
 								}

@@ -55,7 +55,7 @@ public partial class Game : MonoBehaviour
 		TheButton.interactable = false;
 		ClearChat();
 		PlaySong();
-		StartCoroutine(WhoosMapping());
+		StartCoroutine(DestinationFlyIn());
 		StartCoroutine(LastMonkeysAliveCheck());
 	}
 
