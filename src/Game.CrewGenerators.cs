@@ -68,8 +68,8 @@ public partial class Game : MonoBehaviour
                         scrolling = new bool[game.JoinCrewTops.Length];
                         for (index = 0; index < leftTops.Length && index < game.ListedCrews.Count; index++)
                         {
-                            leftTops[index] = (RectTransform)((Component)game.JoinCrewTops[index]).gameObject.GetComponent(typeof(RectTransform));
-                            rightTops[index] = (RectTransform)((Component)game.JoinCrewTops2[index]).gameObject.GetComponent(typeof(RectTransform));
+                            leftTops[index] = (RectTransform)game.JoinCrewTops[index].gameObject.GetComponent(typeof(RectTransform));
+                            rightTops[index] = (RectTransform)game.JoinCrewTops2[index].gameObject.GetComponent(typeof(RectTransform));
                             if (!(leftTops[index].sizeDelta.x >= ((RectTransform)game.CrewJoinRow.GetComponent(typeof(RectTransform))).sizeDelta.x + game.CrewJoinPurchaseCenter.sizeDelta.x + game.CrewJoinPurchaseCenterMessageMask.sizeDelta.x - 70))
                             {
                                 scrolling[index] = false;

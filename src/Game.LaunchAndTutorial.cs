@@ -271,7 +271,7 @@ public partial class Game : MonoBehaviour
 	{
 		// This clones this object and keeps only its "Camera" child, so the clone does nothing but
 		// show the view while the original is torn down.
-		Transform duplicateFirstPersonController = (Transform)UnityEngine.Object.Instantiate(this.transform, GameObject.Find("_SCRIPTS").transform.position, GameObject.Find("_SCRIPTS").transform.rotation);
+		Transform duplicateFirstPersonController = UnityEngine.Object.Instantiate(this.transform, GameObject.Find("_SCRIPTS").transform.position, GameObject.Find("_SCRIPTS").transform.rotation);
 		duplicateFirstPersonController.name = "walkingCamera";
 		foreach ( Transform child in duplicateFirstPersonController )
 		{

@@ -27,7 +27,7 @@ public partial class Game : MonoBehaviour
         var indicatorIndex = 0;
         for (; indicatorIndex < Extensions.get_length(InGameRewardIndicators); indicatorIndex++)
         {
-            InGameRewardIndicators[indicatorIndex] = (GameObject) Instantiate(InGameRewardIndicator, InGameRewardIndicator.transform.parent, true);
+            InGameRewardIndicators[indicatorIndex] = Instantiate(InGameRewardIndicator, InGameRewardIndicator.transform.parent, true);
             InGameRewardIndicators[indicatorIndex].transform.SetSiblingIndex(indicatorIndex);
         }
         SpaceMonkeys = new SpaceMonkey[3];
@@ -176,7 +176,7 @@ public partial class Game : MonoBehaviour
                     UnityRuntimeServices.Update(panelChildren, child);
                 }
             }
-            ArtifactUIObjects[artifactIndex].transform.SetParent((Transform) ArtifactPanels[artifactIndex]);
+            ArtifactUIObjects[artifactIndex].transform.SetParent(ArtifactPanels[artifactIndex]);
             // The artifact sits 100 units in front of its panel at scale 200, so the 3D model
             // shows inside the UI panel.
             ArtifactUIObjects[artifactIndex].transform.localScale = Vector3.one * 200;

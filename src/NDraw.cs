@@ -338,7 +338,7 @@ public class NDraw : MonoBehaviour
 			int row = (int)Mathf.Floor(index * 1f / ColorGridSize);
 			if (0 != index)
 			{
-				pickers[index] = (GameObject)Instantiate(pickers[0]);
+				pickers[index] = Instantiate(pickers[0]);
 				pickers[index].transform.SetParent(ColorHolder.transform);
 				pickers[index].transform.localPosition = Vector3.zero;
 				pickers[index].transform.localScale = Vector3.one;
@@ -363,8 +363,8 @@ public class NDraw : MonoBehaviour
 		// kPixelsPerSide-1 inner grid lines.
 		for (int index = 1; index < kPixelsPerSide - 1; index++)
 		{
-			GameObject newHorizontal = (GameObject)Instantiate(horizontalLine);
-			GameObject newVertical = (GameObject)Instantiate(verticalLine);
+			GameObject newHorizontal = Instantiate(horizontalLine);
+			GameObject newVertical = Instantiate(verticalLine);
 			newHorizontal.transform.SetParent(GridHorizontal.transform);
 			newVertical.transform.SetParent(GridVertical.transform);
 			newHorizontal.transform.localPosition = Vector3.zero;
