@@ -1008,7 +1008,7 @@ public partial class Game : MonoBehaviour {
 				}
 			}
 
-			bool Arrays = false;
+			bool StillCounting = false;
 
 			while (true) {
 				//Display
@@ -1079,13 +1079,13 @@ public partial class Game : MonoBehaviour {
 				}
 
 				//Proceed
-				Arrays = false;
+				StillCounting = false;
 
 				for (int J2 = 0; J2 < Counters.Length; J2++) {
 					Counters[J2] += Time.deltaTime * (1f / 2);
 
 					if (Counters[J2] < 1) {
-						Arrays = true;
+						StillCounting = true;
 					} else {
 						Counters[J2] -= 1;
 
@@ -1098,7 +1098,7 @@ public partial class Game : MonoBehaviour {
 					}
 				}
 
-				if (Arrays == false)
+				if (StillCounting == false)
 					break;
 
 				yield return null;

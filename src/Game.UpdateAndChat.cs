@@ -172,7 +172,7 @@ public partial class Game : UnityEngine.MonoBehaviour
                 }
             }
 
-            UnityEngine.UI.Text DaText = null;
+            UnityEngine.UI.Text Label = null;
             
             UnityEngine.Vector2 ChatButtonsSizeDelta = ((UnityEngine.RectTransform)ChatButtons[0].GetComponent(typeof(UnityEngine.RectTransform))).sizeDelta;
             // The touch region is one button width by 67 canvas units tall, scaled to screen
@@ -318,8 +318,8 @@ public partial class Game : UnityEngine.MonoBehaviour
                         if ((BIndex >= 4) && (BIndex < ChatButtons.Length))
                         {
                             Menu.Achievement("converse", 100);
-                            DaText = (UnityEngine.UI.Text) ChatButtons[BIndex].gameObject.transform.Find("Label").GetComponent(typeof(UnityEngine.UI.Text));
-                            AddChat(("<color=#" + SpaceMonkeys[Menus.YourIndex].ChatColor + ">" + Loc.L("Me") + ":</color> " + DaText.text));
+                            Label = (UnityEngine.UI.Text) ChatButtons[BIndex].gameObject.transform.Find("Label").GetComponent(typeof(UnityEngine.UI.Text));
+                            AddChat(("<color=#" + SpaceMonkeys[Menus.YourIndex].ChatColor + ">" + Loc.L("Me") + ":</color> " + Label.text));
                             SendPrebuilt(BIndex);
                         }
                         touchingChat = false;
